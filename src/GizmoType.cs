@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// The three kinds of edit handle.
+/// </summary>
+public enum GizmoType { move, scale, rotate }

@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Bounce pad: a body is lifted on contact and pushed along the pad's up axis when the contact
+/// ends.
+/// </summary>
+public class trampline : MonoBehaviour
+{
+    public float force = 10;
+
+    List<Rigidbody> bs = new List<Rigidbody>();
+
+    public AudioSource aud;
+    void Awake()
+    {
+        aud = GetComponent<AudioSource>();
+    }
+
+    private void OnCollisionEnter(Collision col)
+    {
+        for (int i = 0; i < col.contacts.Length; i++)
+        {
+            Rigidbody r = col.contacts[i].otherCollider.GetComponent<Rigidbody>();
+            if (r != null)
+            {
+                // A body with several contact points is added once per point, so it can appear in
+                // the list several times.
+                bs.Add(r);
+                aud.Play();
+                // The small lift keeps the body from resting in the pad before the exit impulse.
+                r.MovePosition(r.position + Vector3.up * 0.1f);
+            }
+        }
+    }
+    private void OnCollisionExit(Collision collision)
+    {
+        for(int i = 0; i < bs.Count; i++)
+        {
+            Rigidbody r = collision.collider.GetComponent<Rigidbody>();
+            if (bs[i] == r)
+            {
+                // Remove takes out only the first matching entry while the loop keeps going, so
+                // duplicates of one body can each give another impulse.
+                r.AddForce(transform.up * force, ForceMode.Impulse);
+                bs.Remove(r);
+            }
+        }
+    }
+
+
+}
