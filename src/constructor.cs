@@ -345,6 +345,7 @@ public class constructor : MonoBehaviour
         editor_send_to_workshop_window.SetActive(false);
 
         SendToWorkshopSade(true);
+        wp_manager.SendLevel(level_workshop_name, level_workshop_title, level_workshop_description);
     }
 
     public void SendToWorkshopSade(bool e)
@@ -2213,8 +2214,8 @@ public class constructor : MonoBehaviour
         ClearLoadScroll(scroll_root);
 
         //Puts all files names into strings array
-        string[] files = BetterStreamingAssets.GetFiles("levels", "*.lev", SearchOption.AllDirectories);
-        string[] imgs = BetterStreamingAssets.GetFiles("levels", "*.jpg", SearchOption.AllDirectories);
+        string[] files = BetterStreamingAssets.GetFiles(fo, "*.lev", SearchOption.AllDirectories);
+        string[] imgs = BetterStreamingAssets.GetFiles(fo, "*.jpg", SearchOption.AllDirectories);
 
         if (is_story)
         {

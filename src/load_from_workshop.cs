@@ -70,11 +70,11 @@ public class load_from_workshop : MonoBehaviour {
 
     public void SubUnsub(int s)
     {
-        
+        FindObjectOfType<workshop_manager>().SubUnsub(this, s);
     }
     public void Download()
     {
-        
+        FindObjectOfType<workshop_manager>().Download(this);
     }
     /// <summary>
     /// A positive s shows the unsubscribe button; zero or a negative value shows subscribe.
@@ -107,6 +107,6 @@ public class load_from_workshop : MonoBehaviour {
 
     public void OpenInfoURL()
     {
-        
+        Application.OpenURL(info_url);
     }
 }

@@ -50,6 +50,7 @@ public class main_menu : MonoBehaviour {
 
         // BetterStreamingAssets has to be initialized before the level list is read.
         BetterStreamingAssets.Initialize();
+        CheckDerictories();
         CheckLevelsCount();
         // These steps run in order: stale load keys are removed, CurLevel starts at 1, and
         // levels_count is known before CheckStoryReady compares against it.
@@ -272,6 +273,7 @@ public class main_menu : MonoBehaviour {
     {
         aud.PlayOneShot(click);
         constructor.ClearLoadScroll(level_scroll);
+        wp_manager.GetItems();
     }
 
     public void LoadLevelFromWorkshop(string fol, string f)
@@ -322,7 +324,7 @@ public class main_menu : MonoBehaviour {
         {
             for (int i = 0; i < workshop_buttons_list.Count; i++)
             {
-
+                if (workshop_buttons_list[i].info_url == wi.info_url) workshop_buttons_list[i].ItemDowloaded(wi);
             }
         }
         else

@@ -1,0 +1,198 @@
+// The host's typed commands, one a line, as its keyboard, mouse and screen:
+// frames N · key K · hold K · release K · mouse X Y · scroll D · call NAME METHOD [ARG] · show [NAME]
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Commands
+{
+    public static Action<string> Output = s => { };
+
+    public static void Run(string line)
+    {
+        string[] w = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#"))
+        {
+            return;
+        }
+        try
+        {
+            switch (w[0])
+            {
+                case "frames":
+                    Engine.Frames(int.Parse(w[1]));
+                    break;
+                case "key":
+                    Engine.Press(Key(w[1]));
+                    Engine.Step();
+                    break;
+                case "hold":
+                    Engine.Hold(Key(w[1]));
+                    break;
+                case "release":
+                    Engine.Release(Key(w[1]));
+                    break;
+                case "mouse":
+                    Engine.MoveMouse(Number(w[1]), Number(w[2]));
+                    break;
+                case "scroll":
+                    Engine.Scroll(Number(w[1]));
+                    break;
+                case "call":
+                    Call(w[1], w[2], w.Length > 3 ? w[3] : null);
+                    break;
+                case "show":
+                    Show(w.Length > 1 ? w[1] : null);
+                    break;
+                default:
+                    Output("unknown command: " + w[0]);
+                    break;
+            }
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        {
+            Output("bad command: " + line.Trim() + " (" + e.Message + ")");
+        }
+    }
+
+    static KeyCode Key(string name)
+    {
+        return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+    }
+
+    static float Number(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Sends METHOD to the object, with ARG parsed to the handler's parameter type, as the UI
+    /// control or animation event wired to it would.
+    /// </summary>
+    public static void Call(string name, string method, string arg)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null)
+        {
+            Output("no active object " + name);
+            return;
+        }
+        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+        {
+            MethodInfo m = Engine.Handler(mb, method);
+            if (m == null)
+            {
+                continue;
+            }
+            ParameterInfo[] ps = m.GetParameters();
+            object value = ps.Length == 1 && arg != null ? Parse(arg, ps[0].ParameterType) : null;
+            go.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+            return;
+        }
+        Output("no handler " + method + " on " + name);
+    }
+
+    static object Parse(string arg, Type type)
+    {
+        if (type == typeof(string))
+        {
+            return arg;
+        }
+        if (type == typeof(bool))
+        {
+            return bool.Parse(arg);
+        }
+        if (type.IsEnum)
+        {
+            return Enum.Parse(type, arg, true);
+        }
+        if (type == typeof(GameObject))
+        {
+            return GameObject.Find(arg);
+        }
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            GameObject go = GameObject.Find(arg);
+            return go == null ? null : go.GetComponent(type);
+        }
+        return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Prints the active hierarchy (or one object's part of it): names, texts, control values,
+    /// positions.
+    /// </summary>
+    public static void Show(string name)
+    {
+        StringBuilder sb = new StringBuilder();
+        if (name == null)
+        {
+            foreach (GameObject root in Engine.Roots())
+            {
+                Describe(root.transform, 0, sb);
+            }
+        }
+        else
+        {
+            GameObject go = GameObject.Find(name);
+            if (go == null)
+            {
+                Output("no active object " + name);
+                return;
+            }
+            Describe(go.transform, 0, sb);
+        }
+        Output(sb.ToString().TrimEnd());
+    }
+
+    static void Describe(Transform t, int depth, StringBuilder sb)
+    {
+        if (!t.gameObject.activeSelf)
+        {
+            return;
+        }
+        sb.Append(' ', depth * 2).Append(t.name);
+        if (t.position != Vector3.zero && !(t is RectTransform))
+        {
+            sb.Append(" at ").Append(t.position);
+        }
+        Text text = t.GetComponent<Text>();
+        if (text != null)
+        {
+            sb.Append(" text \"").Append(text.text).Append('"');
+        }
+        InputField field = t.GetComponent<InputField>();
+        if (field != null)
+        {
+            sb.Append(" input \"").Append(field.text).Append('"');
+        }
+        Toggle toggle = t.GetComponent<Toggle>();
+        if (toggle != null)
+        {
+            sb.Append(toggle.isOn ? " on" : " off");
+        }
+        Slider slider = t.GetComponent<Slider>();
+        if (slider != null)
+        {
+            sb.Append(" value ").Append(slider.value.ToString(CultureInfo.InvariantCulture));
+        }
+        Dropdown drop = t.GetComponent<Dropdown>();
+        if (drop != null)
+        {
+            sb.Append(" option ").Append(drop.value);
+        }
+        Selectable sel = t.GetComponent<Selectable>();
+        if (sel != null && !sel.interactable)
+        {
+            sb.Append(" (locked)");
+        }
+        sb.AppendLine();
+        foreach (Transform child in t)
+        {
+            Describe(child, depth + 1, sb);
+        }
+    }
+}

@@ -1,0 +1,173 @@
+// Stand-in for Unity's renderers, materials, meshes and lights: plain state (enabled, colour, texture offsets, vertices, line positions) and per-object material/mesh instances; nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+        internal Component owner;
+
+        public Material()
+        {
+        }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            color = source.color;
+            offsets = new Dictionary<string, Vector2>(source.offsets);
+        }
+
+        public Vector2 mainTextureOffset
+        {
+            get { return GetTextureOffset("_MainTex"); }
+            set { SetTextureOffset("_MainTex", value); }
+        }
+
+        public void SetTextureOffset(string name, Vector2 value)
+        {
+            offsets[name] = value;
+        }
+
+        public Vector2 GetTextureOffset(string name)
+        {
+            Vector2 v;
+            return offsets.TryGetValue(name, out v) ? v : Vector2.zero;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        bool is_enabled = true;
+        Material shared;
+
+        public bool enabled
+        {
+            get { return is_enabled; }
+            set { is_enabled = value; }
+        }
+
+        public Material sharedMaterial
+        {
+            get { return shared; }
+            set { shared = value; }
+        }
+
+        // Like Unity: the first read makes this renderer's own copy of the shared material and keeps
+        // using it; a material assigned from outside (or one copied along by Instantiate, which
+        // belongs to the original) is copied again on the next read.
+        public Material material
+        {
+            get
+            {
+                if (shared == null || shared.owner != this)
+                {
+                    Material m = shared == null ? new Material { name = "Default-Material" } : new Material(shared);
+                    m.name = m.name + " (Instance)";
+                    m.owner = this;
+                    shared = m;
+                }
+                return shared;
+            }
+            set { shared = value; }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+    }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] positions = { Vector3.zero, new Vector3(0f, 0f, 1f) };
+
+        public int positionCount
+        {
+            get { return positions.Length; }
+            set { System.Array.Resize(ref positions, value < 0 ? 0 : value); }
+        }
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index < 0 || index >= positions.Length)
+            {
+                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+                return;
+            }
+            positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return index >= 0 && index < positions.Length ? positions[index] : Vector3.zero;
+        }
+    }
+
+    public class Mesh : Object
+    {
+        Vector3[] verts = new Vector3[0];
+        internal Component owner;
+
+        public Mesh()
+        {
+        }
+
+        internal Mesh(Mesh source)
+        {
+            name = source.name;
+            verts = (Vector3[])source.verts.Clone();
+        }
+
+        public Vector3[] vertices
+        {
+            get { return (Vector3[])verts.Clone(); }
+            set { verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
+        }
+
+        public void RecalculateNormals()
+        {
+        }
+
+        public void RecalculateBounds()
+        {
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh shared;
+
+        public Mesh sharedMesh
+        {
+            get { return shared; }
+            set { shared = value; }
+        }
+
+        // Like Renderer.material: the first read gives this filter its own copy of the shared mesh.
+        public Mesh mesh
+        {
+            get
+            {
+                if (shared == null || shared.owner != this)
+                {
+                    Mesh m = shared == null ? new Mesh() : new Mesh(shared);
+                    m.name = m.name + " Instance";
+                    m.owner = this;
+                    shared = m;
+                }
+                return shared;
+            }
+            set { shared = value; }
+        }
+    }
+
+    public class Light : Behaviour
+    {
+    }
+}

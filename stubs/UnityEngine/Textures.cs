@@ -1,0 +1,164 @@
+// Stand-in for Unity's textures, sprites and screenshots: sizes and RGBA pixels, PNG/JPG decoding and encoding through StbImageSharp/StbImageWriteSharp; rendered pixels are always blank.
+using System;
+using System.IO;
+using StbImageSharp;
+using StbImageWriteSharp;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        // RGBA, 4 bytes a pixel, rows in image order (top row first).
+        byte[] pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = Math.Max(width, 0);
+            this.height = Math.Max(height, 0);
+            pixels = new byte[this.width * this.height * 4];
+        }
+
+        /// <summary>
+        /// Replaces the texture with a PNG or JPG image; false (and the texture kept) when the
+        /// data is not one.
+        /// </summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length == 0)
+            {
+                return false;
+            }
+            ImageResult image;
+            try
+            {
+                image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            if (image == null || image.Data == null || image.Width <= 0 || image.Height <= 0)
+            {
+                return false;
+            }
+            width = image.Width;
+            height = image.Height;
+            pixels = image.Data;
+            return true;
+        }
+
+        /// <summary>
+        /// Copies from the active render target, which the stand-in never draws to: the area
+        /// becomes opaque black.
+        /// </summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            int w = (int)source.width;
+            int h = (int)source.height;
+            for (int y = Math.Max(destY, 0); y < Math.Min(destY + h, height); y++)
+            {
+                // Unity counts y from the bottom row.
+                int row = height - 1 - y;
+                for (int x = Math.Max(destX, 0); x < Math.Min(destX + w, width); x++)
+                {
+                    int i = (row * width + x) * 4;
+                    pixels[i] = 0;
+                    pixels[i + 1] = 0;
+                    pixels[i + 2] = 0;
+                    pixels[i + 3] = 255;
+                }
+            }
+        }
+
+        public void Apply()
+        {
+        }
+
+        public byte[] EncodeToJPG()
+        {
+            return EncodeToJPG(75);
+        }
+
+        public byte[] EncodeToJPG(int quality)
+        {
+            MemoryStream stream = new MemoryStream();
+            new ImageWriter().WriteJpg(pixels, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, Math.Clamp(quality, 1, 100));
+            return stream.ToArray();
+        }
+
+        public byte[] EncodeToPNG()
+        {
+            MemoryStream stream = new MemoryStream();
+            new ImageWriter().WritePng(pixels, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+            return stream.ToArray();
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        /// <summary>
+        /// In pixels from the rect's corner, as in Unity (Create takes it as a fraction of the rect).
+        /// </summary>
+        public Vector2 pivot { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+        }
+    }
+
+    public static class ScreenCapture
+    {
+        /// <summary>
+        /// Writes a blank (black) PNG the size of the screen at once; a relative name is put under
+        /// Application.persistentDataPath. superSize is not applied: a blank 5760x3240 PNG (size 3)
+        /// takes about 2 s to encode here, against about 0.25 s at 1920x1080.
+        /// </summary>
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            string path = Path.IsPathRooted(filename) ? filename : Application.persistentDataPath + "/" + filename;
+            byte[] blank = new byte[Screen.width * Screen.height * 3];
+            try
+            {
+                using (FileStream file = File.Create(path))
+                {
+                    new ImageWriter().WritePng(blank, Screen.width, Screen.height, StbImageWriteSharp.ColorComponents.RedGreenBlue, file);
+                }
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                Debug.LogError("Failed to store screen shot (" + path + "): " + e.Message);
+            }
+        }
+    }
+}
