@@ -74,7 +74,7 @@ public static class Commands
     /// </summary>
     public static void Call(string name, string method, string arg)
     {
-        GameObject go = GameObject.Find(name);
+        GameObject go = Find(name);
         if (go == null)
         {
             Output("no active object " + name);
@@ -95,6 +95,38 @@ public static class Commands
         Output("no handler " + method + " on " + name);
     }
 
+    /// <summary>
+    /// The active object named NAME or at the path NAME; NAME:N is the Nth of several such objects
+    /// (from 1, in the order show prints them).
+    /// </summary>
+    public static GameObject Find(string name)
+    {
+        int colon = name.LastIndexOf(':');
+        int n;
+        if (colon < 0 || !int.TryParse(name.Substring(colon + 1), out n))
+        {
+            return GameObject.Find(name);
+        }
+        string[] parts = name.Substring(0, colon).Split('/');
+        foreach (GameObject root in Engine.Roots())
+        {
+            foreach (Transform t in root.GetComponentsInChildren<Transform>())
+            {
+                Transform p = t;
+                bool match = true;
+                for (int i = parts.Length - 1; i >= 0 && match; i--, p = p == null ? null : p.parent)
+                {
+                    match = p != null && p.name == parts[i];
+                }
+                if (match && --n == 0)
+                {
+                    return t.gameObject;
+                }
+            }
+        }
+        return null;
+    }
+
     static object Parse(string arg, Type type)
     {
         if (type == typeof(string))
@@ -111,11 +143,11 @@ public static class Commands
         }
         if (type == typeof(GameObject))
         {
-            return GameObject.Find(arg);
+            return Find(arg);
         }
         if (typeof(Component).IsAssignableFrom(type))
         {
-            GameObject go = GameObject.Find(arg);
+            GameObject go = Find(arg);
             return go == null ? null : go.GetComponent(type);
         }
         return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
@@ -137,7 +169,7 @@ public static class Commands
         }
         else
         {
-            GameObject go = GameObject.Find(name);
+            GameObject go = Find(name);
             if (go == null)
             {
                 Output("no active object " + name);

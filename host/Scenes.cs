@@ -60,7 +60,6 @@ public static partial class Scenes
         GameObject img = Ui(panel, "Image");
         img.AddComponent<Image>();
         Ctl<Image>(img, "ico");
-        Label(panel, "Text", 28);
     }
 
     // settings_manager: settings (window, inactive) with panel_buttons/audio and settings/{audio,video,controls,input_shade}.

@@ -271,7 +271,7 @@ namespace UnityEngine
 
         /// <summary>
         /// The nearest enabled collider whose bounds the ray enters; a ray starting inside a
-        /// collider does not hit it.
+        /// collider or on its bounds does not hit it.
         /// </summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -344,7 +344,7 @@ namespace UnityEngine
                     return false;
                 }
             }
-            if (near < 0)
+            if (near < 1e-4f)
             {
                 return false;
             }
