@@ -52,6 +52,8 @@ public class button : MonoBehaviour
     /// </summary>
     public void StartSwitch()
     {
+        // A linked object rebuilt by undo is found again by its id.
+        GetObjsByIds();
         is_on = is_on_on_start;
         pressed = false;
         lit = false;

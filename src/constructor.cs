@@ -1458,6 +1458,8 @@ public class constructor : MonoBehaviour
                 h++;
             }
         }
+        switchable_objs_colors.Clear();
+        switchable_objs_skined_colors.Clear();
     }
 
     public void SwitchIsSwitchOrTrigger(bool e)

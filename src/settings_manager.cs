@@ -748,11 +748,9 @@ public class settings_manager : MonoBehaviour {
             // 1280x720.
             if (res[i].height > 767)
             {
-                // native_resolution is the index into Screen.resolutions, not into the filtered
-                // list, so the two differ when lower resolutions were skipped.
                 if (Screen.currentResolution.Equals(res[i]))
                 {
-                    native_resolution = i;
+                    native_resolution = resolutions.Count;
                 }
                 resolutions.Add(res[i]);
             }

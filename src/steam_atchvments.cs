@@ -167,7 +167,7 @@ public class steam_atchvments : MonoBehaviour {
             }
             catch (ArgumentException)
             {
-                
+                atch = new AtchivmentsData();
             }
         }
         else

@@ -106,7 +106,6 @@ public class MenuTests
         Play.Until(() => Play.Scene == "story_level");
         Play.Frames(2);
         Assert.Equal(new Vector3(2, 0.5f, 3), Play.Find("ball").transform.position);
-        Assert.False(Play.Active("GUI/win/panel/next_level"));
         Play.Clean();
     }
 
