@@ -276,6 +276,32 @@ public class EditorTests
         Play.Clean();
     }
 
+    // A second switch edit gives each object its own colour back; a door brought back by undo is driven again in test play.
+    [Fact]
+    public void SecondSwitchEditRestoresColoursAndUndoneDeleteStaysLinked()
+    {
+        BootEditor();
+        GameObject door = Place("door", 3, 0);
+        button sw = Place("switch_button", -2, 0).GetComponent<button>();
+        string eb = Ed + "main/switch_edit_buttons/switch_edit_button";
+        Play.Call(eb, "EditThisButton");
+        ClickAt(DoorPoint(door));
+        Gui("ApplyEditSwitch");
+        MeshRenderer track = Place("conveyor", 0, 3).GetComponentInChildren<MeshRenderer>();
+        Color before = track.material.color;
+        Play.Call(eb, "EditThisButton");
+        Gui("ApplyEditSwitch");
+        Assert.Equal(before, track.material.color);
+
+        Gui("GoToRemoveObjects");
+        ClickAt(DoorPoint(door));
+        Gui("CanselRemoveObjects");
+        Ctrl(KeyCode.Z);
+        Gui("TestGame");
+        Assert.Same(Object.FindObjectOfType<door>().gameObject, sw.objs.Single().obj);
+        Play.Clean();
+    }
+
     [Fact]
     public void Job30_SwitchEditingLinksObjects()
     {

@@ -148,6 +148,9 @@ public class MenuTests
         Play.Boot(null, data);
         Assert.Equal(1f, Setting<Slider>("audio/sounds").value);
         Assert.Equal("W", Setting<Text>("controls/keyboard/fwd/pos/Text").text);
+        Play.Call("settings_manager", "ApplySettings");
+        int res = JsonUtility.FromJson<SettingsSave>(File.ReadAllText(Path.Combine(data, "settings.sav"))).res_index;
+        Assert.Equal("1920x1080", Setting<Dropdown>("video/toggles/res").options[res].text);
         SettingsSave s = new SettingsSave { sounds_volume = 0.3f, cam_move_sensetivity = 9, full_screen_mode = false };
         s.bb.fwd_pb = KeyCode.T;
         File.WriteAllText(Path.Combine(data, "settings.sav"), JsonUtility.ToJson(s));

@@ -511,4 +511,23 @@ public class PlayTests
         Assert.NotNull(Play.ById("c2"));
         Play.Clean();
     }
+
+    // A broken atch.dat starts the achievements afresh: falls are still counted and saved on quit.
+    [Fact]
+    public void BrokenAchievementsFile_StartsAfresh()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "atch.dat"), "{broken");
+        Play.Boot(null, dir);
+        Play.PlayLevel(Play.Level("l", Scenes.ball_start, far, Play.Obj("box", "b1", V(0, 0.5f, 10), true)));
+        Play.Call("level_start/parts", "OnParticleSystemStopped");
+        Rb("b1").velocity = V(0, -200, 0);
+        Play.Frames(150);
+        Play.Call("GUI", "EitToMainMenu");
+        Play.Until(() => Play.Scene == "main_menu");
+        Play.Call("GUI", "QuaitGame");
+        Assert.Equal(new[] { "b1" }, JsonUtility.FromJson<AtchivmentsData>(File.ReadAllText(Path.Combine(dir, "atch.dat"))).boxes);
+        Play.Clean();
+    }
 }
