@@ -560,7 +560,7 @@ public class EditorTests
     [Fact]
     public void Job38_FpsScreenshotFixIdsAndResave()
     {
-        string assets = Path.Combine(Path.GetTempPath(), "game_tests", System.Guid.NewGuid().ToString("N"));
+        string assets = Play.NewFolder();
         LevelSaveUnsteam s = Play.Save(Vector3.zero, Vector3.one, Play.Obj("box", "b1", Vector3.zero));
         Directory.CreateDirectory(assets + "/levels/1");
         using (FileStream f = File.Create(assets + "/levels/1/x.lev"))

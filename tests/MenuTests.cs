@@ -71,7 +71,7 @@ public class MenuTests
     public void StoryCompleteMessageShowsOnlyOnce()
     {
         string assets = Story(2);
-        string data = Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
+        string data = Play.NewFolder();
         Play.Boot(assets, data);
         PlayerPrefs.SetInt("CurLevel", 2);
         Play.Boot(assets, data);
@@ -142,8 +142,7 @@ public class MenuTests
     [Fact]
     public void SettingsFileBrokenFallsBackAndSavedIsReadAtStart()
     {
-        string data = Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
+        string data = Play.NewFolder();
         File.WriteAllText(Path.Combine(data, "settings.sav"), "{\"sounds_volume\": 0.3,");
         Play.Boot(null, data);
         Assert.Equal(1f, Setting<Slider>("audio/sounds").value);
@@ -235,8 +234,7 @@ public class MenuTests
     [Fact]
     public void Job06_QuitEndsGameAndSavesAchievements()
     {
-        string data = Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
+        string data = Play.NewFolder();
         File.WriteAllText(Path.Combine(data, "atch.dat"), "{\"barrels\":[\"b1\"]}");
         Play.Boot(null, data);
         GameObject cat = new GameObject("cat");
@@ -253,7 +251,7 @@ public class MenuTests
     // Story levels levels/N/nN.lev for N = 1..count in a new streaming-assets folder; level 1 has an 8x4 preview.
     private static string Story(int count)
     {
-        string assets = Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
+        string assets = Play.NewFolder();
         for (int i = 1; i <= count; i++)
         {
             Play.Write(Path.Combine(assets, "levels", i.ToString(), "n" + i + ".lev"), Play.Save(Vector3.zero, new Vector3(0, 0, -5)));

@@ -23,10 +23,18 @@ static class Play
     /// </summary>
     public static void Boot(string assets = null, string data_folder = null)
     {
-        data = data_folder ?? Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
+        data = data_folder ?? NewFolder();
         Game.Setup(data, assets ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets"));
         Game.Start();
         Until(() => Scene == "main_menu");
+    }
+
+    /// <summary>
+    /// A new empty folder for a test's data or streaming assets.
+    /// </summary>
+    public static string NewFolder()
+    {
+        return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"))).FullName;
     }
 
     /// <summary>
@@ -69,7 +77,7 @@ static class Play
     }
 
     /// <summary>
-    /// Opens a scene from the main menu the way its buttons do, and waits for it.
+    /// Opens the editor from the main menu the way its button does, and waits until it is ready.
     /// </summary>
     public static void Editor()
     {

@@ -499,8 +499,7 @@ public class PlayTests
     [Fact]
     public void CaughtCats_AreRemovedFromLevels()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
+        string dir = Play.NewFolder();
         File.WriteAllText(Path.Combine(dir, "atch.dat"), "{\"cats\":[\"c1\"]}");
         Play.Boot(null, dir);
         Play.PlayLevel(Play.Level("l", Scenes.ball_start, far, Play.Obj("box", "c1", V(0, 0.5f, 10)), Play.Obj("box", "c2", V(3, 0.5f, 10))));
@@ -516,8 +515,7 @@ public class PlayTests
     [Fact]
     public void BrokenAchievementsFile_StartsAfresh()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
+        string dir = Play.NewFolder();
         File.WriteAllText(Path.Combine(dir, "atch.dat"), "{broken");
         Play.Boot(null, dir);
         Play.PlayLevel(Play.Level("l", Scenes.ball_start, far, Play.Obj("box", "b1", V(0, 0.5f, 10), true)));
