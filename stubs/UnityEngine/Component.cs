@@ -146,25 +146,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.done = true;
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in Engine.coroutines)
-            {
-                if (c.owner == this)
-                {
-                    c.done = true;
-                }
-            }
-        }
-
         public static void print(object message)
         {
             Debug.Log(message);

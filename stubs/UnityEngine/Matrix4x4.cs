@@ -37,20 +37,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-        {
-            float f = 1f / (float)Math.Tan(fov * Math.PI / 360.0);
-            float depth = zNear - zFar;
-            return new Matrix4x4
-            {
-                m00 = f / aspect,
-                m11 = f,
-                m22 = (zFar + zNear) / depth,
-                m23 = 2f * zFar * zNear / depth,
-                m32 = -1f,
-            };
-        }
-
         float Get(int row, int col)
         {
             switch (row * 4 + col)

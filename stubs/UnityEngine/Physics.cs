@@ -132,7 +132,6 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public float mass = 1;
         public bool isKinematic;
-        public bool useGravity = true;
 
         public Vector3 position
         {

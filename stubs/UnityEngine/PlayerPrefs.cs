@@ -1,8 +1,8 @@
-// Stand-in for Unity's PlayerPrefs: int, float and string values by key, written to playerprefs.json in Application.persistentDataPath on every change so they survive a restart.
+// Stand-in for Unity's PlayerPrefs: int and string values by key, written to playerprefs.json in
+// Application.persistentDataPath on every change so they survive a restart.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -11,11 +11,10 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
-        static readonly JsonSerializerOptions options = new JsonSerializerOptions { WriteIndented = true, NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals };
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { WriteIndented = true };
         static Store store;
         static string store_folder;
 
@@ -47,7 +46,6 @@ namespace UnityEngine
                     }
                     store = store ?? new Store();
                     store.ints = store.ints ?? new Dictionary<string, int>();
-                    store.floats = store.floats ?? new Dictionary<string, float>();
                     store.strings = store.strings ?? new Dictionary<string, string>();
                 }
                 return store;
@@ -63,7 +61,7 @@ namespace UnityEngine
             store_folder = null;
         }
 
-        public static void Save()
+        static void Save()
         {
             Store s = Data;
             if (string.IsNullOrEmpty(store_folder))
@@ -79,24 +77,12 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             Store s = Data;
-            return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
+            return s.ints.ContainsKey(key) || s.strings.ContainsKey(key);
         }
 
         public static void DeleteKey(string key)
         {
-            Store s = Data;
-            s.ints.Remove(key);
-            s.floats.Remove(key);
-            s.strings.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Store s = Data;
-            s.ints.Clear();
-            s.floats.Clear();
-            s.strings.Clear();
+            DeleteOther(key);
             Save();
         }
 
@@ -104,12 +90,6 @@ namespace UnityEngine
         {
             int v;
             return Data.ints.TryGetValue(key, out v) ? v : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            float v;
-            return Data.floats.TryGetValue(key, out v) ? v : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -126,13 +106,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            DeleteOther(key);
-            Data.floats[key] = value;
-            Save();
-        }
-
         public static void SetString(string key, string value)
         {
             DeleteOther(key);
@@ -144,7 +117,6 @@ namespace UnityEngine
         {
             Store s = Data;
             s.ints.Remove(key);
-            s.floats.Remove(key);
             s.strings.Remove(key);
         }
     }

@@ -102,13 +102,6 @@ namespace UnityEngine
             new ImageWriter().WriteJpg(pixels, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, Math.Clamp(quality, 1, 100));
             return stream.ToArray();
         }
-
-        public byte[] EncodeToPNG()
-        {
-            MemoryStream stream = new MemoryStream();
-            new ImageWriter().WritePng(pixels, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
-            return stream.ToArray();
-        }
     }
 
     public class RenderTexture : Texture

@@ -114,12 +114,6 @@ namespace UnityEngine.UI
         {
             options.AddRange(newOptions);
         }
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            m_Value = 0;
-        }
     }
 
     public class InputField : Selectable
