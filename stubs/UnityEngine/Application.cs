@@ -5,29 +5,14 @@ namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        Chinese,
         English,
-        French,
-        German,
-        Italian,
-        Japanese,
-        Polish,
-        Portuguese,
-        Russian,
-        Spanish,
-        Ukrainian,
-        Unknown
+        Russian
     }
 
     public static class Application
     {
         public static string persistentDataPath { get; internal set; }
         public static string streamingAssetsPath { get; internal set; }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
 
         // Read from the environment's LANG each time: "ru..." is Russian, anything else English.
         public static SystemLanguage systemLanguage
@@ -77,11 +62,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return HashCode.Combine(width, height, refreshRate);
-        }
-
-        public override string ToString()
-        {
-            return width + " x " + height + " @ " + refreshRate + "Hz";
         }
     }
 
