@@ -12,7 +12,6 @@ namespace UnityEngine
         internal static int loading;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
-        static List<MonoBehaviour> to_wake = new List<MonoBehaviour>();
         static List<KeyValuePair<Object, float>> to_destroy = new List<KeyValuePair<Object, float>>();
         static Dictionary<string, Action> scene_builders = new Dictionary<string, Action>();
         internal static Dictionary<string, List<GameObject>> prefabs = new Dictionary<string, List<GameObject>>();
@@ -43,7 +42,6 @@ namespace UnityEngine
         {
             objects.Clear();
             coroutines.Clear();
-            to_wake.Clear();
             to_destroy.Clear();
             scene_builders.Clear();
             prefabs.Clear();
@@ -265,13 +263,9 @@ namespace UnityEngine
 
         internal static void Wake(MonoBehaviour mb)
         {
-            if (mb.awoken || mb.destroyed)
+            // While a scene or a copy is being built, Awake waits for WakePending or WakeTree.
+            if (mb.awoken || mb.destroyed || loading > 0)
             {
-                return;
-            }
-            if (loading > 0)
-            {
-                to_wake.Add(mb);
                 return;
             }
             mb.awoken = true;
@@ -298,7 +292,6 @@ namespace UnityEngine
                     }
                 }
             }
-            to_wake.Clear();
         }
 
         /// <summary>
