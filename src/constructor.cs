@@ -1119,6 +1119,7 @@ public class constructor : MonoBehaviour
         aud.PlayOneShot(click);
 
         RemoveAll();
+        undo_redo_manager.ClearUndoRendo();
         CanselRemoveAllLevel();
     }
 
@@ -2317,6 +2318,7 @@ public class constructor : MonoBehaviour
     private void LoadLevel(string file_name)
     {
         Load(file_name, objs, root_obj, switch_edit_buttons, switch_edit_button, false);
+        undo_redo_manager.ClearUndoRendo();
         temp_save_file_name = Path.GetFileNameWithoutExtension(file_name);
         CloseLoadGUI();
     }

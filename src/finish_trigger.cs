@@ -116,6 +116,9 @@ public class finish_trigger : MonoBehaviour
         two_bone.localRotation = Quaternion.identity;
         three_bone.localRotation = Quaternion.identity;
         animation_timer = 0;
+        state = "wait_player";
+        StopAllCoroutines();
+        GameObject.FindGameObjectWithTag("Player").GetComponent<MeshRenderer>().enabled = true;
     }
 
     void OnTriggerEnter(Collider other)

@@ -272,6 +272,7 @@ public class main_menu : MonoBehaviour {
     public void OpenWorkshopLevels()
     {
         aud.PlayOneShot(click);
+        CloseWorkshop();
         constructor.ClearLoadScroll(level_scroll);
         wp_manager.GetItems();
     }
@@ -324,7 +325,10 @@ public class main_menu : MonoBehaviour {
         {
             for (int i = 0; i < workshop_buttons_list.Count; i++)
             {
-                if (workshop_buttons_list[i].info_url == wi.info_url) workshop_buttons_list[i].ItemDowloaded(wi);
+                if (workshop_buttons_list[i].info_url == wi.info_url)
+                {
+                    workshop_buttons_list[i].ItemDowloaded(wi);
+                }
             }
         }
         else

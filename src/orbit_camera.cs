@@ -70,13 +70,15 @@ public class orbit_camera : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Entering play remembers the editor position and follows the Player; leaving play unlocks and
-	/// glides back to that saved point.
+	/// The first entry into play remembers the editor position and follows the Player; leaving play
+	/// unlocks and glides back to that saved point.
 	/// </summary>
 	public void StartGame(bool s) {
+		if (s && !in_game) {
+			saved_editor_pos = transform.position;
+		}
 		in_game = s;
 		if (s) {
-			saved_editor_pos = transform.position;
 			ResetCamera();
 			locked = true;
 		} else {

@@ -261,6 +261,8 @@ public class undo_redo : MonoBehaviour
     {
         undo_rendo.Clear();
         undo_rendo_step = 0;
+        list_count = 0;
+        cons.SendMessage("CheckUndoButtons", SendMessageOptions.DontRequireReceiver);
     }
 }
 /// <summary>

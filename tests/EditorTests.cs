@@ -205,6 +205,8 @@ public class EditorTests
         Assert.True(On("remove_all"));
         Gui("YesRemoveAllLevel");
         Play.Frames(2);
+        Assert.False(On("controls/panel/panel_undo/undo") || On("controls/panel/panel_undo/redo"));
+        Ctrl(KeyCode.Z);
         Assert.Empty(Placed());
         Assert.Empty(Object.FindObjectsOfType<edit_switch_button>());
         Assert.True(C.state == "building" && !On("remove_all"));
@@ -384,6 +386,8 @@ public class EditorTests
         BootEditor();
         GameObject box = Place("box", 2, 0);
         Vector3 box_start = box.transform.position;
+        orbit_camera cam = Object.FindObjectOfType<orbit_camera>();
+        Vector3 cam_start = cam.transform.position;
         Gui("TestGame");
         Assert.True(C.state == "game_test" && Play.Active("GUI/game_test") && !Play.Active("GUI/editor") && !Play.Active("level_end"));
         Assert.False(box.GetComponent<Rigidbody>().isKinematic);
@@ -401,6 +405,28 @@ public class EditorTests
         Assert.Equal(Scenes.ball_start, ball.transform.position);
         Assert.Equal(box_start, box.transform.position);
         Assert.True(box.GetComponent<Rigidbody>().isKinematic);
+        Assert.Equal(cam_start, cam.target_point);
+        Play.Clean();
+    }
+
+    // Stopping test play while the finish pulls the ball in, or after a win, leaves the finish waiting and the ball shown.
+    [Fact]
+    public void StopTestResetsFinishMidPullAndAfterWin()
+    {
+        BootEditor();
+        finish_trigger fin = Play.Get<finish_trigger>("finish");
+        GameObject ball = Play.Find("ball");
+        foreach (string state in new[] { "move_player", "ready" })
+        {
+            Gui("TestGame");
+            ball.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, -3);
+            Play.Until(() => fin.state == state);
+            Engine.Press(KeyCode.Escape);
+            Play.Frames(200);
+            Assert.True(fin.state == "wait_player" && ball.GetComponent<MeshRenderer>().enabled);
+            Assert.Equal(Scenes.ball_start, ball.transform.position);
+            Assert.False(Play.Active("GUI/level_win"));
+        }
         Play.Clean();
     }
 
@@ -452,6 +478,7 @@ public class EditorTests
             Play.Obj("door", "d1", new Vector3(3, 0, 0)), Play.Switch("s1", new Vector3(-2, 0, 0), false, "d1"));
         Play.Level("b", Vector3.zero, Vector3.zero);
         Play.Editor();
+        Click(Centre);
         Gui("OpenLoadGUI");
         load_button[] list = Play.Find(Ed + "load_gui/panel/scroll/buttons").GetComponentsInChildren<load_button>();
         Assert.Equal(new[] { "a", "b" }, list.Select(b => b.transform.Find("name").GetComponent<Text>().text));
@@ -464,6 +491,7 @@ public class EditorTests
         Assert.Equal(new Vector3(2, 0, 0), Play.ById("b1").transform.position);
         Assert.Same(Play.ById("d1"), Play.ById("s1").GetComponent<button>().objs.Single().obj);
         Assert.Equal(new Vector3(1, 0.5f, 1), Play.Find("ball").transform.position);
+        Assert.False(On("controls/panel/panel_undo/undo"));
         Play.Clean();
     }
 
@@ -520,6 +548,9 @@ public class EditorTests
         Play.Until(() => Play.Scene == "main_menu");
         Gui("OpenLevelsGUI");
         Gui("OpenWorkshopLevels");
+        Gui("OpenWorkshopLevels");
+        Play.Frames(1);
+        Assert.Single(Play.Find("GUI/levels/panel/scroll/buttons").GetComponentsInChildren<load_from_workshop>());
         string w = "GUI/levels/panel/scroll/buttons/workshop_button";
         Assert.Equal("My level", Play.Get<Text>(w + "/name").text);
         Assert.False(Play.Get<Button>(w).interactable);
