@@ -1,6 +1,7 @@
 // The host's typed commands, one a line, as its keyboard, mouse and screen:
-// frames N · key K · hold K · release K · mouse X Y · scroll D · call NAME METHOD [ARG] · show [NAME]
+// frames N · key K · hold K · release K · mouse X Y · scroll D · call NAME METHOD [ARG] · set NAME VALUE · show [NAME]
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
@@ -43,6 +44,9 @@ public static class Commands
                     break;
                 case "call":
                     Call(w[1], w[2], w.Length > 3 ? w[3] : null);
+                    break;
+                case "set":
+                    Set(w[1], w.Length > 3 ? w[2] + " " + w[3] : w.Length > 2 ? w[2] : "");
                     break;
                 case "show":
                     Show(w.Length > 1 ? w[1] : null);
@@ -89,10 +93,52 @@ public static class Commands
             }
             ParameterInfo[] ps = m.GetParameters();
             object value = ps.Length == 1 && arg != null ? Parse(arg, ps[0].ParameterType) : null;
+            if (ps.Length == 1 && arg == null && ps[0].ParameterType == typeof(string))
+            {
+                value = "";
+            }
             go.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
             return;
         }
         Output("no handler " + method + " on " + name);
+    }
+
+    /// <summary>
+    /// Sets the Toggle, Slider, Dropdown or InputField at NAME as the user's click, drag, choice or
+    /// typing would; no handler is sent (that is call's part).
+    /// </summary>
+    public static void Set(string name, string value)
+    {
+        GameObject go = Find(name);
+        if (go == null)
+        {
+            Output("no active object " + name);
+            return;
+        }
+        Toggle toggle = go.GetComponent<Toggle>();
+        Slider slider = go.GetComponent<Slider>();
+        Dropdown drop = go.GetComponent<Dropdown>();
+        InputField field = go.GetComponent<InputField>();
+        if (toggle != null)
+        {
+            toggle.isOn = bool.Parse(value);
+        }
+        else if (slider != null)
+        {
+            slider.value = Number(value);
+        }
+        else if (drop != null)
+        {
+            drop.value = int.Parse(value);
+        }
+        else if (field != null)
+        {
+            field.text = value;
+        }
+        else
+        {
+            Output("no control at " + name);
+        }
     }
 
     /// <summary>
@@ -155,7 +201,8 @@ public static class Commands
 
     /// <summary>
     /// Prints the active hierarchy (or one object's part of it): names, texts, control values,
-    /// positions.
+    /// positions, and where not plain: rotation, scale, hidden renderers, Animator parameters, line
+    /// points, sounds, particles and texture offsets.
     /// </summary>
     public static void Show(string name)
     {
@@ -221,10 +268,63 @@ public static class Commands
         {
             sb.Append(" (locked)");
         }
+        Details(t, sb);
         sb.AppendLine();
         foreach (Transform child in t)
         {
             Describe(child, depth + 1, sb);
+        }
+    }
+
+    // What the object shows where it is not plain: its pose, renderers, animation, line, sounds and particles.
+    static void Details(Transform t, StringBuilder sb)
+    {
+        if (t.localRotation != Quaternion.identity)
+        {
+            sb.Append(" rotation ").Append(t.localEulerAngles);
+        }
+        if (t.localScale != Vector3.one)
+        {
+            sb.Append(" scale ").Append(t.localScale);
+        }
+        Renderer rend = t.GetComponent<Renderer>();
+        if (rend != null && !rend.enabled)
+        {
+            sb.Append(" hidden");
+        }
+        if (rend != null && rend.sharedMaterial != null && rend.sharedMaterial.GetTextureOffset("_MainTex").sqrMagnitude > 0)
+        {
+            sb.Append(" offset ").Append(rend.sharedMaterial.GetTextureOffset("_MainTex"));
+        }
+        Animator anim = t.GetComponent<Animator>();
+        if (anim != null)
+        {
+            foreach (KeyValuePair<string, bool> p in Engine.Parameters(anim))
+            {
+                sb.Append(' ').Append(p.Key).Append(p.Value ? "=true" : "=false");
+            }
+        }
+        LineRenderer line = t.GetComponent<LineRenderer>();
+        if (line != null)
+        {
+            sb.Append(" line");
+            for (int i = 0; i < line.positionCount; i++)
+            {
+                sb.Append(' ').Append(line.GetPosition(i));
+            }
+        }
+        foreach (AudioSource aud in t.GetComponents<AudioSource>())
+        {
+            AudioClip clip = aud.isPlaying ? aud.clip : aud.oneShots.Count > 0 ? aud.oneShots[aud.oneShots.Count - 1] : null;
+            if (clip != null)
+            {
+                sb.Append(aud.isPlaying ? " playing " : " played ").Append(clip.name).Append(" volume ").Append(aud.volume.ToString(CultureInfo.InvariantCulture));
+            }
+        }
+        ParticleSystem parts = t.GetComponent<ParticleSystem>();
+        if (parts != null && parts.isPlaying)
+        {
+            sb.Append(" particles playing");
         }
     }
 }

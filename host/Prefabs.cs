@@ -374,11 +374,8 @@ public static class Prefabs
         Label(ob, "name");
         all.Add(ob);
 
-        GameObject lb = Btn(null, "load_button");
-        lb.AddComponent<load_button>();
-        Label(lb, "name");
-        Ctl<Image>(lb, "ico");
-        Ui(lb, "lock", false).AddComponent<Image>();
+        all.Add(LoadButton("level_button"));
+        GameObject lb = LoadButton("load_button");
         Btn(lb, "remove");
         all.Add(lb);
 
@@ -410,6 +407,17 @@ public static class Prefabs
         all.Add(Line("help_line", Color.yellow));
         all.Add(Gizmo());
         return all;
+    }
+
+    // A level in a list: the menu's level_button, and the editor's load_button that adds a remove button.
+    static GameObject LoadButton(string name)
+    {
+        GameObject lb = Btn(null, name);
+        lb.AddComponent<load_button>();
+        Label(lb, "name");
+        Ctl<Image>(lb, "ico");
+        Ui(lb, "lock", false).AddComponent<Image>();
+        return lb;
     }
 
     static GameObject Line(string name, Color c)

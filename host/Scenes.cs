@@ -133,7 +133,7 @@ public static partial class Scenes
         Obj("workshop_manager").AddComponent<workshop_manager>();
         GameObject gui = Gui();
         main_menu mm = gui.AddComponent<main_menu>();
-        mm.levels_load_button = p["load_button"];
+        mm.levels_load_button = p["level_button"];
         mm.workshop_button = p["workshop_button"];
         mm.level_ico_lock_color = new Color(0.2f, 0.2f, 0.2f);
         mm.click = Clip("click", 0.2f);

@@ -447,7 +447,7 @@ public class EditorTests
         Play.Clean();
     }
 
-    // Fast save without a name asks for one; a taken name asks before overwriting; an empty one is generated.
+    // Fast save without a name asks for one; a taken name asks before overwriting; an emptied one is generated.
     [Fact]
     public void SaveAsksForTakenNamesAndGeneratesEmptyOnes()
     {
@@ -463,7 +463,7 @@ public class EditorTests
         Gui("SaveLevel");
         Assert.Single(Read(taken).simple_objects);
 
-        SaveAs("");
+        SaveAs(null);
         string made = Directory.GetDirectories(Path.Combine(Play.data, "user_levels")).Single(d => !d.EndsWith("taken"));
         Assert.Matches(@"^Level\d{1,4}$", Path.GetFileName(made));
         Assert.True(File.Exists(Path.Combine(made, Path.GetFileName(made) + ".jpg")));

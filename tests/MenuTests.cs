@@ -99,6 +99,7 @@ public class MenuTests
         Play.Frames(1);
         load_button b = Assert.Single(Object.FindObjectsOfType<load_button>());
         Assert.Equal("mine", b.transform.Find("name").GetComponent<Text>().text);
+        Assert.Null(b.transform.Find("remove"));
         b.Click();
         Assert.Equal(0, PlayerPrefs.GetInt("IsStoryLevel"));
         Assert.Equal(path, PlayerPrefs.GetString("LevelForLoad"));
@@ -118,9 +119,9 @@ public class MenuTests
         Assert.True(Play.Active("settings_manager/settings/settings/audio"));
         Play.Call("settings_manager", "OpenVideoSettings");
         Assert.False(Play.Active("settings_manager/settings/settings/audio"));
-        Play.Get<Toggle>("settings_manager/settings/settings/video/toggles/bloom").isOn = true;
+        Commands.Run("set settings_manager/settings/settings/video/toggles/bloom true");
         Play.Call("settings_manager", "SetBloom", "true");
-        Play.Get<Toggle>("settings_manager/settings/settings/video/toggles/fullscreen").isOn = false;
+        Commands.Run("set settings_manager/settings/settings/video/toggles/fullscreen false");
         Play.Call("settings_manager", "SetFullScreen", "false");
         Play.Call("settings_manager", "SetResolution", "0");
         PostProcessProfile profile = Object.FindObjectOfType<PostProcessVolume>().profile;
@@ -136,6 +137,8 @@ public class MenuTests
         Play.Call("settings_manager", "CloseSettings");
         Assert.False(Play.Active("settings_manager/settings"));
         Assert.True(Play.Active("GUI/main"));
+        Play.PlayLevel(Play.Level("pp", Vector3.zero, new Vector3(0, 0, -5)));
+        Assert.True(Object.FindObjectOfType<PostProcessVolume>().profile.TryGetSettings(out bloom) && bloom.active);
         Play.Clean();
     }
 

@@ -281,6 +281,22 @@ public class PlayTests
         Play.Clean();
     }
 
+    // The host's show prints a door's Open, turned blades, the laser's points and the music clip.
+    [Fact]
+    public void ShowPrintsWhatTheMechanismsDo()
+    {
+        Start(Play.Obj("door", "d1", V(0, 0, -6)), Play.Obj("jet_engine", "j1", V(0, 0.5f, 10)), Play.Obj("laser", "l1", V(-10, 0.2f, 0)));
+        Put("ball", V(0, 0.5f, -6));
+        string shown = "";
+        Commands.Output = s => shown += s;
+        Commands.Run("show");
+        Assert.Contains("Open=true", shown);
+        Assert.Matches(@"blades at \S+ \S+ \S+ rotation \(0\.00, 0\.00, [1-9]", shown);
+        Assert.Matches(@"laser at \S+ \S+ \S+ line \(", shown);
+        Assert.Contains("music_manager playing " + Object.FindObjectOfType<music_manager>().GetComponent<AudioSource>().clip.name, shown);
+        Play.Clean();
+    }
+
     [Fact]
     public void Job16_JetEnginePushesBodiesInItsStreamWhileOn()
     {

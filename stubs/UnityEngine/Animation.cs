@@ -8,7 +8,7 @@ namespace UnityEngine
         public float speed = 1f;
         // Bools and triggers by name; a trigger stays set until ResetTrigger, as no state machine
         // consumes it. GetBool reads triggers too, as in Unity.
-        Dictionary<string, bool> parameters = new Dictionary<string, bool>();
+        internal Dictionary<string, bool> parameters = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value)
         {

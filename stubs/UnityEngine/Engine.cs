@@ -461,6 +461,14 @@ namespace UnityEngine
             return FindMethod(mb.GetType(), name);
         }
 
+        /// <summary>
+        /// The parameters set on the animator, by name.
+        /// </summary>
+        public static IDictionary<string, bool> Parameters(Animator animator)
+        {
+            return animator.parameters;
+        }
+
         internal static bool Call(MonoBehaviour mb, string name)
         {
             return Invoke(mb, name, null);
