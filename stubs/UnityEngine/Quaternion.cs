@@ -1,11 +1,16 @@
-// Stand-in for Unity's Quaternion: a rotation with Unity's Euler order (Z, then X, then Y), look rotations and interpolation.
+// Stand-in for Unity's Quaternion: a rotation with Unity's Euler order (Z, then X, then Y), handed on
+// to System.Numerics.Quaternion; Euler angles (both ways) and the angle between two rotations are
+// worked out here.
 using System;
 using System.Globalization;
+using N = System.Numerics;
 
 namespace UnityEngine
 {
     public struct Quaternion : IEquatable<Quaternion>
     {
+        const float deg_to_rad = MathF.PI / 180f;
+
         public float x;
         public float y;
         public float z;
@@ -19,33 +24,38 @@ namespace UnityEngine
             this.w = w;
         }
 
+        internal N.Quaternion ToNumerics()
+        {
+            return new N.Quaternion(x, y, z, w);
+        }
+
+        static Quaternion FromNumerics(N.Quaternion q)
+        {
+            return new Quaternion(q.X, q.Y, q.Z, q.W);
+        }
+
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
-            return new Quaternion(
-                a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-                a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
-                a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
-                a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+            return FromNumerics(a.ToNumerics() * b.ToNumerics());
         }
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            // v' = v + w t + q.xyz x t, with t = 2 (q.xyz x v)
-            Vector3 u = new Vector3(q.x, q.y, q.z);
-            Vector3 t = 2f * Vector3.Cross(u, v);
-            return v + q.w * t + Vector3.Cross(u, t);
+            return Vector3.FromNumerics(N.Vector3.Transform(v.ToNumerics(), q.ToNumerics()));
         }
 
         public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
-        public static float Dot(Quaternion a, Quaternion b)
+        static float Dot(Quaternion a, Quaternion b)
         {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+            return N.Quaternion.Dot(a.ToNumerics(), b.ToNumerics());
         }
 
+        // CreateFromYawPitchRoll builds the same Y * X * Z, but in float: a half turn would leave a
+        // residue of 4e-8 (a ball rolled straight along Z would drift to x -0.00).
         public static Quaternion Euler(float x, float y, float z)
         {
             double hx = x * Math.PI / 360.0, hy = y * Math.PI / 360.0, hz = z * Math.PI / 360.0;
@@ -118,116 +128,38 @@ namespace UnityEngine
             {
                 return identity;
             }
-            double h = angle * Math.PI / 360.0;
-            float s = (float)Math.Sin(h);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
+            return FromNumerics(N.Quaternion.CreateFromAxisAngle(n.ToNumerics(), angle * deg_to_rad));
         }
 
         public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
             if (f.sqrMagnitude == 0f)
             {
                 return identity;
             }
-            Vector3 r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 1e-12f)
+            if (Vector3.Cross(Vector3.up, f).sqrMagnitude < 1e-12f)
             {
-                // Up is parallel to forward: the shortest turn from +Z onto forward.
-                return FromTo(Vector3.forward, f);
+                // Straight up or down: the shortest turn from +Z, about X.
+                return AngleAxis(f.y > 0 ? -90f : 90f, Vector3.right);
             }
-            r.Normalize();
-            Vector3 u = Vector3.Cross(f, r);
-            return FromBasis(r, u, f);
-        }
-
-        static Quaternion FromTo(Vector3 from, Vector3 to)
-        {
-            float d = Vector3.Dot(from, to);
-            if (d < -0.999999f)
-            {
-                Vector3 axis = Vector3.Cross(from, Vector3.right);
-                if (axis.sqrMagnitude < 1e-6f)
-                {
-                    axis = Vector3.Cross(from, Vector3.up);
-                }
-                return AngleAxis(180f, axis);
-            }
-            Vector3 c = Vector3.Cross(from, to);
-            return new Quaternion(c.x, c.y, c.z, 1f + d).normalized;
-        }
-
-        static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
-        {
-            // Rotation matrix with columns r, u, f.
-            double m00 = r.x, m10 = r.y, m20 = r.z;
-            double m01 = u.x, m11 = u.y, m21 = u.z;
-            double m02 = f.x, m12 = f.y, m22 = f.z;
-            double tr = m00 + m11 + m22, s;
-            Quaternion q;
-            if (tr > 0)
-            {
-                s = Math.Sqrt(tr + 1) * 2;
-                q = new Quaternion((float)((m21 - m12) / s), (float)((m02 - m20) / s), (float)((m10 - m01) / s), (float)(s / 4));
-            }
-            else if (m00 > m11 && m00 > m22)
-            {
-                s = Math.Sqrt(1 + m00 - m11 - m22) * 2;
-                q = new Quaternion((float)(s / 4), (float)((m01 + m10) / s), (float)((m02 + m20) / s), (float)((m21 - m12) / s));
-            }
-            else if (m11 > m22)
-            {
-                s = Math.Sqrt(1 + m11 - m00 - m22) * 2;
-                q = new Quaternion((float)((m01 + m10) / s), (float)(s / 4), (float)((m12 + m21) / s), (float)((m02 - m20) / s));
-            }
-            else
-            {
-                s = Math.Sqrt(1 + m22 - m00 - m11) * 2;
-                q = new Quaternion((float)((m02 + m20) / s), (float)((m12 + m21) / s), (float)(s / 4), (float)((m10 - m01) / s));
-            }
-            return q.normalized;
+            // CreateWorld looks along -Z; its rows are right, up and forward.
+            return FromNumerics(N.Quaternion.CreateFromRotationMatrix(N.Matrix4x4.CreateWorld(N.Vector3.Zero, -f.ToNumerics(), N.Vector3.UnitY)));
         }
 
         public static Quaternion Inverse(Quaternion q)
         {
-            float n = Dot(q, q);
-            if (n == 0f)
-            {
-                return q;
-            }
-            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+            return FromNumerics(N.Quaternion.Inverse(q.ToNumerics()));
         }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
-            t = Mathf.Clamp01(t);
-            if (Dot(a, b) < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            }
-            return new Quaternion(
-                a.x + (b.x - a.x) * t,
-                a.y + (b.y - a.y) * t,
-                a.z + (b.z - a.z) * t,
-                a.w + (b.w - a.w) * t).normalized;
+            return FromNumerics(N.Quaternion.Lerp(a.ToNumerics(), b.ToNumerics(), Math.Clamp(t, 0f, 1f)));
         }
 
         public Quaternion normalized
         {
-            get
-            {
-                float m = (float)Math.Sqrt(Dot(this, this));
-                if (m < Mathf.Epsilon)
-                {
-                    return identity;
-                }
-                return new Quaternion(x / m, y / m, z / m, w / m);
-            }
+            get { return FromNumerics(N.Quaternion.Normalize(ToNumerics())); }
         }
 
         public static float Angle(Quaternion a, Quaternion b)
