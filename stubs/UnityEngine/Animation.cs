@@ -6,8 +6,8 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        // Bools and triggers by name; a trigger stays set until ResetTrigger, as no state machine
-        // consumes it. GetBool reads triggers too, as in Unity.
+        // Bools and triggers by name; a trigger stays set, as no state machine consumes it. GetBool
+        // reads triggers too, as in Unity.
         Dictionary<string, bool> parameters = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value)
@@ -25,11 +25,6 @@ namespace UnityEngine
         {
             parameters[name] = true;
         }
-
-        public void ResetTrigger(string name)
-        {
-            parameters[name] = false;
-        }
     }
 
     public class Animation : Behaviour
@@ -45,11 +40,6 @@ namespace UnityEngine
         {
             playing = true;
             return true;
-        }
-
-        public void Stop()
-        {
-            playing = false;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Screen and Debug: data folders set by the driver, the language from LANG, quitting and opened URLs handed to the driver, a fixed list of screen resolutions, and log lines sent to the driver's log.
+// Stand-in for Unity's Application and Screen: data folders set by the driver, the language from LANG, quitting and opened URLs handed to the driver, and a fixed list of screen resolutions.
 using System;
 
 namespace UnityEngine
@@ -112,34 +112,6 @@ namespace UnityEngine
             width = 1920;
             height = 1080;
             fullScreenMode = FullScreenMode.FullScreenWindow;
-        }
-    }
-
-    public static class Debug
-    {
-        public static void Log(object message)
-        {
-            Engine.LogMessage(Text(message));
-        }
-
-        public static void LogWarning(object message)
-        {
-            Engine.LogMessage("warning: " + Text(message));
-        }
-
-        public static void LogError(object message)
-        {
-            Engine.LogMessage("error: " + Text(message));
-        }
-
-        public static void LogException(Exception exception)
-        {
-            Engine.LogException(exception);
-        }
-
-        static string Text(object message)
-        {
-            return message == null ? "Null" : message.ToString();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio: clips with a length and sources that keep clip, volume, pitch, loop and playing state and record PlayOneShot calls; no sound is made.
+// Stand-in for Unity's audio: clips with a length and sources that keep clip, volume, pitch and playing state and record PlayOneShot calls; no sound is made.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,7 +18,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
         /// <summary>
         /// Every clip given to PlayOneShot while the source was active and enabled, in order.
         /// </summary>
@@ -31,19 +30,19 @@ namespace UnityEngine
         // Played time in clip seconds: pitch is the playback speed.
         float Position
         {
-            get { return (paused ? paused_at : Time.time - start_time) * Mathf.Abs(pitch); }
+            get { return (paused ? paused_at : Time.time - start_time) * System.Math.Abs(pitch); }
         }
 
         public bool isPlaying
         {
-            get { return playing && !paused && clip != null && (loop || Position < clip.length); }
+            get { return playing && !paused && clip != null && Position < clip.length; }
         }
 
         public void Play()
         {
             if (!isActiveAndEnabled)
             {
-                Debug.LogWarning("Can not play a disabled audio source");
+                Engine.LogMessage("warning: Can not play a disabled audio source");
                 return;
             }
             // Like Unity, Play on a paused source resumes it.
@@ -76,12 +75,12 @@ namespace UnityEngine
         {
             if (clip == null)
             {
-                Debug.LogError("PlayOneShot was called with a null AudioClip.");
+                Engine.LogMessage("error: PlayOneShot was called with a null AudioClip.");
                 return;
             }
             if (!isActiveAndEnabled)
             {
-                Debug.LogWarning("Can not play a disabled audio source");
+                Engine.LogMessage("warning: Can not play a disabled audio source");
                 return;
             }
             oneShots.Add(clip);

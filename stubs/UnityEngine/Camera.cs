@@ -26,7 +26,7 @@ namespace UnityEngine
 
         float TanHalf
         {
-            get { return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+            get { return (float)System.Math.Tan(fieldOfView * 0.5f * (System.MathF.PI / 180f)); }
         }
 
         float Aspect

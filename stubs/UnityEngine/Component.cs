@@ -48,11 +48,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public Component GetComponent(System.Type type)
-        {
-            return go.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return go.GetComponents<T>();
@@ -73,34 +68,9 @@ namespace UnityEngine
             return go.GetComponentInParent<T>();
         }
 
-        public void SendMessage(string methodName)
-        {
-            go.SendMessage(methodName);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             go.SendMessage(methodName, options);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            go.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            go.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            go.BroadcastMessage(methodName, parameter, options);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            go.BroadcastMessage(methodName, options);
         }
     }
 
@@ -148,7 +118,7 @@ namespace UnityEngine
 
         public static void print(object message)
         {
-            Debug.Log(message);
+            Engine.LogMessage(message == null ? "Null" : message.ToString());
         }
     }
 

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal static int loading;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
-        static List<KeyValuePair<Object, float>> to_destroy = new List<KeyValuePair<Object, float>>();
+        static List<Object> to_destroy = new List<Object>();
         static Dictionary<string, Action> scene_builders = new Dictionary<string, Action>();
         internal static Dictionary<string, List<GameObject>> prefabs = new Dictionary<string, List<GameObject>>();
         static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static Scene active_scene = new Scene("", 0);
 
         /// <summary>
-        /// Everything logged (Debug.Log, errors, exceptions thrown by scripts), in order.
+        /// Everything logged (print, warnings, errors, exceptions thrown by scripts), in order.
         /// </summary>
         public static List<string> Log = new List<string>();
         /// <summary>
@@ -209,13 +209,6 @@ namespace UnityEngine
                     c.Advance();
                 }
             }
-            foreach (MonoBehaviour mb in Behaviours())
-            {
-                if (mb.started && mb.isActiveAndEnabled && !mb.destroyed)
-                {
-                    Call(mb, "LateUpdate");
-                }
-            }
             EndFrame();
         }
 
@@ -351,23 +344,22 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        internal static void ScheduleDestroy(Object obj)
         {
-            if (ReferenceEquals(obj, null) || obj.destroyed)
+            if (!ReferenceEquals(obj, null) && !obj.destroyed)
             {
-                return;
+                to_destroy.Add(obj);
             }
-            obj.pending_destroy = true;
-            to_destroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
 
+        // What is destroyed while these go (from OnDestroy) waits for the next frame's end.
         static void DestroyDue()
         {
-            List<KeyValuePair<Object, float>> due = to_destroy.FindAll(p => p.Value <= Time.time);
-            to_destroy.RemoveAll(p => p.Value <= Time.time);
-            foreach (KeyValuePair<Object, float> p in due)
+            List<Object> due = to_destroy;
+            to_destroy = new List<Object>();
+            foreach (Object obj in due)
             {
-                DestroyNow(p.Key);
+                DestroyNow(obj);
             }
         }
 
@@ -545,7 +537,7 @@ namespace UnityEngine
                     DestroyNow(go);
                 }
             }
-            to_destroy.RemoveAll(p => p.Key.destroyed);
+            to_destroy.RemoveAll(o => o.destroyed);
             coroutines.RemoveAll(c => c.owner == null);
             active_scene = new Scene(name, next_scene_handle++);
             Build(scene_builders[name]);

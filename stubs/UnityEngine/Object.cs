@@ -35,7 +35,6 @@ namespace UnityEngine
     {
         string object_name = "";
         internal bool destroyed;
-        internal bool pending_destroy;
 
         public virtual string name
         {
@@ -90,12 +89,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Engine.ScheduleDestroy(obj, 0);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Engine.ScheduleDestroy(obj, t);
+            Engine.ScheduleDestroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -154,11 +148,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Copy(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return Copy(original, parent, true, position, rotation);
         }
 
         static T Copy<T>(T original, Transform parent, bool posed, Vector3 position, Quaternion rotation) where T : Object

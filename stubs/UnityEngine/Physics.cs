@@ -1,11 +1,12 @@
 // Stand-in for Unity's physics: no gravity and no collision response. A non-kinematic Rigidbody moves
 // by its velocity each step; colliders have world bounds, and each step the pairs whose bounds overlap
 // (one of them with a Rigidbody) get trigger or collision messages; Raycast hits the nearest bounds.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     public struct LayerMask
     {
@@ -52,11 +53,6 @@ namespace UnityEngine
             extents = size * 0.5f;
         }
 
-        public Vector3 size
-        {
-            get { return extents * 2; }
-        }
-
         public Vector3 min
         {
             get { return center - extents; }
@@ -71,36 +67,18 @@ namespace UnityEngine
         {
             return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
         }
-
-        public bool Contains(Vector3 p)
-        {
-            return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-        }
     }
 
     public struct RaycastHit
     {
         public Vector3 point;
         public Vector3 normal;
-        public float distance;
         public Collider collider;
-
-        public Transform transform
-        {
-            get { return collider == null ? null : collider.transform; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider == null ? null : collider.attachedRigidbody; }
-        }
     }
 
     public struct ContactPoint
     {
         public Vector3 point;
-        public Vector3 normal;
-        public Collider thisCollider;
         public Collider otherCollider;
     }
 
@@ -118,11 +96,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return rigidbody != null ? rigidbody.transform : collider.transform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
         }
     }
 
@@ -171,14 +144,8 @@ namespace UnityEngine
                 case ForceMode.Force:
                     velocity += force / mass * Time.fixedDeltaTime;
                     break;
-                case ForceMode.Acceleration:
-                    velocity += force * Time.fixedDeltaTime;
-                    break;
                 case ForceMode.Impulse:
                     velocity += force / mass;
-                    break;
-                case ForceMode.VelocityChange:
-                    velocity += force;
                     break;
             }
         }
@@ -240,7 +207,7 @@ namespace UnityEngine
             get
             {
                 Vector3 s = transform.lossyScale;
-                float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
                 return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2);
             }
         }
@@ -289,7 +256,6 @@ namespace UnityEngine
                 {
                     best = enter;
                     hitInfo.collider = c;
-                    hitInfo.distance = enter;
                     hitInfo.point = ray.GetPoint(enter);
                     hitInfo.normal = normal;
                 }
@@ -311,7 +277,7 @@ namespace UnityEngine
                 float d = axis == 0 ? ray.direction.x : axis == 1 ? ray.direction.y : ray.direction.z;
                 float lo = axis == 0 ? min.x : axis == 1 ? min.y : min.z;
                 float hi = axis == 0 ? max.x : axis == 1 ? max.y : max.z;
-                if (Mathf.Abs(d) < 1e-8f)
+                if (Math.Abs(d) < 1e-8f)
                 {
                     if (o < lo || o > hi)
                     {
@@ -337,7 +303,7 @@ namespace UnityEngine
                     if (axis == 1) normal.y = sign;
                     if (axis == 2) normal.z = sign;
                 }
-                far = Mathf.Min(far, t2);
+                far = Math.Min(far, t2);
                 if (near > far)
                 {
                     return false;
@@ -385,7 +351,7 @@ namespace UnityEngine
                     float w = rb.angularVelocity.magnitude;
                     if (w > 0)
                     {
-                        rb.transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, rb.angularVelocity / w) * rb.transform.rotation;
+                        rb.transform.rotation = Quaternion.AngleAxis(w * dt * (180f / MathF.PI), rb.angularVelocity / w) * rb.transform.rotation;
                     }
                 }
             }
@@ -476,25 +442,8 @@ namespace UnityEngine
             Bounds b = other.bounds;
             Vector3 lo = Vector3.Max(a.min, b.min);
             Vector3 hi = Vector3.Min(a.max, b.max);
-            Vector3 d = a.center - b.center;
-            Vector3 overlap = hi - lo;
-            Vector3 normal = Vector3.zero;
-            if (overlap.x <= overlap.y && overlap.x <= overlap.z)
-            {
-                normal.x = d.x >= 0 ? 1 : -1;
-            }
-            else if (overlap.y <= overlap.z)
-            {
-                normal.y = d.y >= 0 ? 1 : -1;
-            }
-            else
-            {
-                normal.z = d.z >= 0 ? 1 : -1;
-            }
             ContactPoint cp = new ContactPoint();
             cp.point = (lo + hi) * 0.5f;
-            cp.normal = normal;
-            cp.thisCollider = self;
             cp.otherCollider = other;
             Collision col = new Collision();
             col.collider = other;

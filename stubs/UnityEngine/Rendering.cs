@@ -91,7 +91,7 @@ namespace UnityEngine
         {
             if (index < 0 || index >= positions.Length)
             {
-                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+                Engine.LogMessage("error: LineRenderer.SetPosition index out of bounds!");
                 return;
             }
             positions[index] = position;

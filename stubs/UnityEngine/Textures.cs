@@ -65,26 +65,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies from the active render target, which the stand-in never draws to: the area
-        /// becomes opaque black.
+        /// Copies from the active render target, which the stand-in never draws to: the texture
+        /// stays blank.
         /// </summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
-            int w = (int)source.width;
-            int h = (int)source.height;
-            for (int y = Math.Max(destY, 0); y < Math.Min(destY + h, height); y++)
-            {
-                // Unity counts y from the bottom row.
-                int row = height - 1 - y;
-                for (int x = Math.Max(destX, 0); x < Math.Min(destX + w, width); x++)
-                {
-                    int i = (row * width + x) * 4;
-                    pixels[i] = 0;
-                    pixels[i + 1] = 0;
-                    pixels[i + 2] = 0;
-                    pixels[i + 3] = 255;
-                }
-            }
         }
 
         public void Apply()
@@ -118,15 +103,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        /// <summary>
-        /// In pixels from the rect's corner, as in Unity (Create takes it as a fraction of the rect).
-        /// </summary>
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+            return new Sprite { texture = texture };
         }
     }
 
@@ -150,7 +130,7 @@ namespace UnityEngine
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
-                Debug.LogError("Failed to store screen shot (" + path + "): " + e.Message);
+                Engine.LogMessage("error: Failed to store screen shot (" + path + "): " + e.Message);
             }
         }
     }

@@ -7,7 +7,6 @@ namespace UnityEngine
         internal static bool in_fixed_step;
 
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
@@ -22,7 +21,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
             frame_delta = dt * timeScale;
             time += frame_delta;
         }
@@ -30,7 +28,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             time = 0;
-            unscaledTime = 0;
             unscaledDeltaTime = 0;
             frame_delta = 0;
             frameCount = 0;
