@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application and Screen: data folders set by the driver, the language from LANG, quitting and opened URLs handed to the driver, and a fixed list of screen resolutions.
+// Stand-in for Unity's Application and Screen: data folders set by the driver, the language from LANG, quitting handed to the driver, opened URLs written to its log, and a fixed list of screen resolutions.
 using System;
 
 namespace UnityEngine
@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            Engine.LastOpenedURL = url;
+            Engine.LogMessage("opened URL: " + url);
         }
     }
 

@@ -25,7 +25,8 @@ namespace UnityEngine
         internal static Scene active_scene = new Scene("", 0);
 
         /// <summary>
-        /// Everything logged (print, warnings, errors, exceptions thrown by scripts), in order.
+        /// Everything logged (print, warnings, errors, opened URLs, exceptions thrown by scripts),
+        /// in order.
         /// </summary>
         public static List<string> Log = new List<string>();
         /// <summary>
@@ -33,7 +34,6 @@ namespace UnityEngine
         /// </summary>
         public static bool EchoLog;
         public static bool QuitRequested;
-        public static string LastOpenedURL;
 
         /// <summary>
         /// Forgets every object, scene, prefab, coroutine, key and handler, as a fresh start.
@@ -52,7 +52,6 @@ namespace UnityEngine
             active_scene = new Scene("", 0);
             Log.Clear();
             QuitRequested = false;
-            LastOpenedURL = null;
             SceneManager.ClearHandlers();
             Time.Reset();
             Input.Reset();
