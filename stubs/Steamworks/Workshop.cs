@@ -7,7 +7,6 @@
 //   workshop/installed/<id>/          the content, copied there by Download
 //   workshop/subscribed.txt           the subscribed ids, one a line (kept across restarts)
 // Ids count up from 1; 0 means no item.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -44,7 +43,7 @@ namespace Steamworks
         /// <summary>
         /// Publishes a copy of the folder with the preview, title and description, and subscribes
         /// the author to it. Returns the new item's id, or 0 when the folder or the preview is
-        /// missing or the files cannot be written.
+        /// missing.
         /// </summary>
         public static ulong Publish(string folder, string preview_file, string title, string description)
         {
@@ -67,26 +66,15 @@ namespace Steamworks
             }
 
             string item = ItemFolder(id);
-            try
-            {
-                CopyFolder(folder, Path.Combine(item, "content"));
+            CopyFolder(folder, Path.Combine(item, "content"));
 
-                WorkshopItemDetails details = new WorkshopItemDetails();
-                details.title = title;
-                details.description = description;
-                details.folder_name = Path.GetFileName(Path.GetFullPath(folder).TrimEnd('/', '\\'));
-                details.preview = "preview" + Path.GetExtension(preview_file);
-                File.Copy(preview_file, Path.Combine(item, details.preview), true);
-                File.WriteAllText(Path.Combine(item, "item.json"), JsonUtility.ToJson(details));
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-            {
-                if (Directory.Exists(item))
-                {
-                    Directory.Delete(item, true);
-                }
-                return 0;
-            }
+            WorkshopItemDetails details = new WorkshopItemDetails();
+            details.title = title;
+            details.description = description;
+            details.folder_name = Path.GetFileName(Path.GetFullPath(folder).TrimEnd('/', '\\'));
+            details.preview = "preview" + Path.GetExtension(preview_file);
+            File.Copy(preview_file, Path.Combine(item, details.preview), true);
+            File.WriteAllText(Path.Combine(item, "item.json"), JsonUtility.ToJson(details));
 
             Subscribe(id);
             return id;
@@ -113,41 +101,29 @@ namespace Steamworks
             return ReadSubscribed().Contains(id);
         }
 
-        /// <summary>
-        /// False when there is no such item.
-        /// </summary>
-        public static bool Subscribe(ulong id)
+        public static void Subscribe(ulong id)
         {
-            if (!Exists(id))
-            {
-                return false;
-            }
             List<ulong> ids = ReadSubscribed();
             if (!ids.Contains(id))
             {
                 ids.Add(id);
                 WriteSubscribed(ids);
             }
-            return true;
         }
 
         /// <summary>
-        /// False when the item was not subscribed. Installed files stay.
+        /// Installed files stay.
         /// </summary>
-        public static bool Unsubscribe(ulong id)
+        public static void Unsubscribe(ulong id)
         {
             List<ulong> ids = ReadSubscribed();
-            if (!ids.Remove(id))
-            {
-                return false;
-            }
+            ids.Remove(id);
             WriteSubscribed(ids);
-            return true;
         }
 
         /// <summary>
         /// Copies the item's content into its install folder, replacing an older copy. False when
-        /// there is no such item or the files cannot be copied.
+        /// there is no such item.
         /// </summary>
         public static bool Download(ulong id)
         {
@@ -158,18 +134,11 @@ namespace Steamworks
             }
 
             string install = InstallFolder(id);
-            try
+            if (Directory.Exists(install))
             {
-                if (Directory.Exists(install))
-                {
-                    Directory.Delete(install, true);
-                }
-                CopyFolder(content, install);
+                Directory.Delete(install, true);
             }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-            {
-                return false;
-            }
+            CopyFolder(content, install);
             return true;
         }
 
@@ -183,20 +152,7 @@ namespace Steamworks
                 return null;
             }
 
-            WorkshopItemDetails details;
-            try
-            {
-                details = JsonUtility.FromJson<WorkshopItemDetails>(File.ReadAllText(Path.Combine(ItemFolder(id), "item.json")));
-            }
-            catch (Exception e) when (e is ArgumentException || e is IOException)
-            {
-                return null;
-            }
-            if (details == null)
-            {
-                return null;
-            }
-
+            WorkshopItemDetails details = JsonUtility.FromJson<WorkshopItemDetails>(File.ReadAllText(Path.Combine(ItemFolder(id), "item.json")));
             details.id = id;
             details.item_folder = ItemFolder(id);
             details.preview_path = Path.Combine(ItemFolder(id), details.preview ?? "");
@@ -217,7 +173,7 @@ namespace Steamworks
                 foreach (string line in File.ReadAllLines(SubscribedFile))
                 {
                     ulong id;
-                    if (ulong.TryParse(line.Trim(), out id) && !ids.Contains(id))
+                    if (ulong.TryParse(line.Trim(), out id))
                     {
                         ids.Add(id);
                     }

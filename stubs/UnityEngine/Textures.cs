@@ -36,28 +36,16 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Replaces the texture with a PNG or JPG image; false (and the texture kept) when the
-        /// data is not one.
+        /// Replaces the texture with a PNG or JPG image; false (and the texture kept) when there
+        /// is no data. Other data throws.
         /// </summary>
         public bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length == 0)
+            if (data.Length == 0)
             {
                 return false;
             }
-            ImageResult image;
-            try
-            {
-                image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-            if (image == null || image.Data == null || image.Width <= 0 || image.Height <= 0)
-            {
-                return false;
-            }
+            ImageResult image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
             width = image.Width;
             height = image.Height;
             pixels = image.Data;
@@ -121,16 +109,9 @@ namespace UnityEngine
         {
             string path = Path.IsPathRooted(filename) ? filename : Application.persistentDataPath + "/" + filename;
             byte[] blank = new byte[Screen.width * Screen.height * 3];
-            try
+            using (FileStream file = File.Create(path))
             {
-                using (FileStream file = File.Create(path))
-                {
-                    new ImageWriter().WritePng(blank, Screen.width, Screen.height, StbImageWriteSharp.ColorComponents.RedGreenBlue, file);
-                }
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-            {
-                Engine.LogMessage("error: Failed to store screen shot (" + path + "): " + e.Message);
+                new ImageWriter().WritePng(blank, Screen.width, Screen.height, StbImageWriteSharp.ColorComponents.RedGreenBlue, file);
             }
         }
     }
