@@ -292,9 +292,10 @@ public static class Commands
         {
             sb.Append(" hidden");
         }
-        if (rend != null && rend.sharedMaterial != null && rend.sharedMaterial.GetTextureOffset("_MainTex").sqrMagnitude > 0)
+        Vector2 offset = rend != null && rend.sharedMaterial != null ? rend.sharedMaterial.GetTextureOffset("_MainTex") : Vector2.zero;
+        if (offset.x != 0 || offset.y != 0)
         {
-            sb.Append(" offset ").Append(rend.sharedMaterial.GetTextureOffset("_MainTex"));
+            sb.Append(" offset ").Append(offset);
         }
         Animator anim = t.GetComponent<Animator>();
         if (anim != null)

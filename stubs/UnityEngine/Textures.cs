@@ -36,28 +36,16 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Replaces the texture with a PNG or JPG image; false (and the texture kept) when the
-        /// data is not one.
+        /// Replaces the texture with a PNG or JPG image; false (and the texture kept) when there
+        /// is no data. Other data throws.
         /// </summary>
         public bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length == 0)
+            if (data.Length == 0)
             {
                 return false;
             }
-            ImageResult image;
-            try
-            {
-                image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-            if (image == null || image.Data == null || image.Width <= 0 || image.Height <= 0)
-            {
-                return false;
-            }
+            ImageResult image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
             width = image.Width;
             height = image.Height;
             pixels = image.Data;
@@ -65,26 +53,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies from the active render target, which the stand-in never draws to: the area
-        /// becomes opaque black.
+        /// Copies from the active render target, which the stand-in never draws to: the texture
+        /// stays blank.
         /// </summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
-            int w = (int)source.width;
-            int h = (int)source.height;
-            for (int y = Math.Max(destY, 0); y < Math.Min(destY + h, height); y++)
-            {
-                // Unity counts y from the bottom row.
-                int row = height - 1 - y;
-                for (int x = Math.Max(destX, 0); x < Math.Min(destX + w, width); x++)
-                {
-                    int i = (row * width + x) * 4;
-                    pixels[i] = 0;
-                    pixels[i + 1] = 0;
-                    pixels[i + 2] = 0;
-                    pixels[i + 3] = 255;
-                }
-            }
         }
 
         public void Apply()
@@ -118,15 +91,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        /// <summary>
-        /// In pixels from the rect's corner, as in Unity (Create takes it as a fraction of the rect).
-        /// </summary>
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+            return new Sprite { texture = texture };
         }
     }
 
@@ -141,16 +109,9 @@ namespace UnityEngine
         {
             string path = Path.IsPathRooted(filename) ? filename : Application.persistentDataPath + "/" + filename;
             byte[] blank = new byte[Screen.width * Screen.height * 3];
-            try
+            using (FileStream file = File.Create(path))
             {
-                using (FileStream file = File.Create(path))
-                {
-                    new ImageWriter().WritePng(blank, Screen.width, Screen.height, StbImageWriteSharp.ColorComponents.RedGreenBlue, file);
-                }
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-            {
-                Debug.LogError("Failed to store screen shot (" + path + "): " + e.Message);
+                new ImageWriter().WritePng(blank, Screen.width, Screen.height, StbImageWriteSharp.ColorComponents.RedGreenBlue, file);
             }
         }
     }
