@@ -30,7 +30,7 @@ public static class BetterStreamingAssets
         for (int i = 0; i < files.Length; i++)
         {
             string below = Path.GetRelativePath(root, files[i]).Replace('\\', '/');
-            files[i] = prefix.Length == 0 && !Path.IsPathRooted(path) ? below : prefix + "/" + below;
+            files[i] = prefix + "/" + below;
         }
         Array.Sort(files, StringComparer.Ordinal);
         return files;

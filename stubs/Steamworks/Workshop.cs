@@ -153,7 +153,6 @@ namespace Steamworks
             }
 
             WorkshopItemDetails details = JsonUtility.FromJson<WorkshopItemDetails>(File.ReadAllText(Path.Combine(ItemFolder(id), "item.json")));
-            details.id = id;
             details.item_folder = ItemFolder(id);
             details.preview_path = Path.Combine(ItemFolder(id), details.preview ?? "");
             details.install_folder = Directory.Exists(InstallFolder(id)) ? InstallFolder(id) : null;

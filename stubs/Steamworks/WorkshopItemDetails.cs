@@ -15,7 +15,6 @@ namespace Steamworks
         // The preview's file name inside the item's folder.
         public string preview;
 
-        public ulong id { get; internal set; }
         // Full path of the item's folder in the workshop.
         public string item_folder { get; internal set; }
         // Full path of the preview image.

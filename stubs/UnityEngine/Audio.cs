@@ -30,7 +30,7 @@ namespace UnityEngine
         // Played time in clip seconds: pitch is the playback speed.
         float Position
         {
-            get { return (paused ? paused_at : Time.time - start_time) * System.Math.Abs(pitch); }
+            get { return (Time.time - start_time) * System.Math.Abs(pitch); }
         }
 
         public bool isPlaying

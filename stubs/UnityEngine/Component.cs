@@ -28,19 +28,11 @@ namespace UnityEngine
         public string tag
         {
             get { return go.tag; }
-            set { go.tag = value; }
         }
 
         public bool CompareTag(string t)
         {
             return go.tag == t;
-        }
-
-        /// <summary>
-        /// Called on each component of an Instantiate copy once its fields are copied.
-        /// </summary>
-        internal virtual void OnCopied()
-        {
         }
 
         public T GetComponent<T>()
@@ -151,25 +143,6 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
-    }
-
     /// <summary>
     /// A running coroutine: a stack of iterators and what the top one waits for.
     /// </summary>
@@ -198,10 +171,6 @@ namespace UnityEngine
         /// </summary>
         internal bool Ready()
         {
-            if (wait == null)
-            {
-                return Time.frameCount > wait_frame;
-            }
             if (wait is WaitForSeconds)
             {
                 return Time.time >= wait_until;
@@ -209,10 +178,6 @@ namespace UnityEngine
             if (wait is Coroutine c)
             {
                 return c.done;
-            }
-            if (wait is CustomYieldInstruction cy)
-            {
-                return !cy.keepWaiting;
             }
             if (wait is AsyncOperation op)
             {
@@ -253,7 +218,7 @@ namespace UnityEngine
                     continue;
                 }
                 object current = top.Current;
-                if (current is IEnumerator nested && !(current is CustomYieldInstruction))
+                if (current is IEnumerator nested)
                 {
                     stack.Push(nested);
                     continue;

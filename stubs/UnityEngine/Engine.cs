@@ -127,30 +127,12 @@ namespace UnityEngine
             }
         }
 
-        internal static void Register(GameObject go)
-        {
-            objects.Add(go);
-        }
-
         /// <summary>
         /// The active objects that have no parent, in the order they were made.
         /// </summary>
         public static GameObject[] Roots()
         {
-            return SceneObjects().FindAll(go => go.transform.parent == null && go.activeSelf).ToArray();
-        }
-
-        internal static List<GameObject> SceneObjects()
-        {
-            List<GameObject> all = new List<GameObject>();
-            foreach (GameObject go in objects)
-            {
-                if (!go.destroyed)
-                {
-                    all.Add(go);
-                }
-            }
-            return all;
+            return objects.FindAll(go => go.transform.parent == null && go.activeSelf).ToArray();
         }
 
         // ---- frames ----
@@ -173,7 +155,7 @@ namespace UnityEngine
             Input.BeginFrame();
             foreach (MonoBehaviour mb in Behaviours())
             {
-                if (!mb.started && mb.awoken && mb.isActiveAndEnabled && !mb.destroyed)
+                if (!mb.started && mb.awoken && mb.isActiveAndEnabled)
                 {
                     mb.started = true;
                     Call(mb, "Start");
@@ -186,7 +168,7 @@ namespace UnityEngine
                 Time.in_fixed_step = true;
                 foreach (MonoBehaviour mb in Behaviours())
                 {
-                    if (mb.started && mb.isActiveAndEnabled && !mb.destroyed)
+                    if (mb.started && mb.isActiveAndEnabled)
                     {
                         Call(mb, "FixedUpdate");
                     }
@@ -196,7 +178,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in Behaviours())
             {
-                if (mb.started && mb.isActiveAndEnabled && !mb.destroyed)
+                if (mb.started && mb.isActiveAndEnabled)
                 {
                     Call(mb, "Update");
                 }
@@ -236,7 +218,7 @@ namespace UnityEngine
             List<MonoBehaviour> all = new List<MonoBehaviour>();
             foreach (GameObject go in objects.ToArray())
             {
-                if (go.destroyed || !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                 {
                     continue;
                 }
@@ -256,7 +238,7 @@ namespace UnityEngine
         internal static void Wake(MonoBehaviour mb)
         {
             // While a scene or a copy is being built, Awake waits for WakePending or WakeTree.
-            if (mb.awoken || mb.destroyed || loading > 0)
+            if (mb.awoken || loading > 0)
             {
                 return;
             }
@@ -273,7 +255,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToArray())
             {
-                if (!go.destroyed && go.activeInHierarchy)
+                if (go.activeInHierarchy)
                 {
                     foreach (Component c in go.components.ToArray())
                     {
@@ -303,7 +285,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components.ToArray())
                 {
-                    if (c is MonoBehaviour mb && !mb.destroyed)
+                    if (c is MonoBehaviour mb)
                     {
                         if (!mb.awoken)
                         {
@@ -345,7 +327,7 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj)
         {
-            if (!ReferenceEquals(obj, null) && !obj.destroyed)
+            if (!ReferenceEquals(obj, null))
             {
                 to_destroy.Add(obj);
             }
@@ -514,7 +496,7 @@ namespace UnityEngine
             bool received = false;
             foreach (Component c in go.components.ToArray())
             {
-                if (c is MonoBehaviour mb && !mb.destroyed)
+                if (c is MonoBehaviour mb)
                 {
                     received |= Invoke(mb, name, arg);
                 }
@@ -539,13 +521,11 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToArray())
             {
-                if (!go.destroyed && go.scene_handle != dont_destroy_scene && go.transform.parent == null)
+                if (go.scene_handle != dont_destroy_scene && go.transform.parent == null)
                 {
                     DestroyNow(go);
                 }
             }
-            to_destroy.RemoveAll(o => o.destroyed);
-            coroutines.RemoveAll(c => c.owner == null);
             active_scene = new Scene(name, next_scene_handle++);
             Build(scene_builders[name]);
             if (load_operation != null)

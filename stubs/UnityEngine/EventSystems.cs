@@ -1,11 +1,9 @@
-// Stand-in for Unity's event system: the current EventSystem and its selection; no pointer is ever over UI (the host clicks UI by sending the handler).
+// Stand-in for Unity's event system: the current EventSystem; no selection is kept and no pointer is ever over UI (the host clicks UI by sending the handler).
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current { get; set; }
-
-        public GameObject currentSelectedGameObject { get; private set; }
 
         private void OnEnable()
         {
@@ -22,7 +20,6 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected)
         {
-            currentSelectedGameObject = selected;
         }
 
         public bool IsPointerOverGameObject()

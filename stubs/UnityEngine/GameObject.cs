@@ -16,10 +16,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -27,7 +23,7 @@ namespace UnityEngine
             transform_component = new Transform();
             transform_component.go = this;
             components.Add(transform_component);
-            Engine.Register(this);
+            Engine.objects.Add(this);
             foreach (Type t in types)
             {
                 AddComponent(t);
@@ -269,7 +265,7 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.objects)
             {
                 if (go.tag == tag && go.activeInHierarchy)
                 {
@@ -285,7 +281,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             string[] parts = name.Split('/');
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.objects)
             {
                 if (!go.activeInHierarchy || go.name != parts[parts.Length - 1])
                 {

@@ -85,7 +85,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Unity's key names: "a".."z", "0".."9", "up", "down", "left", "right", "space", "escape".
+        /// The Unity key names the scripts use: "a".."z", "up", "down", "left", "right".
         /// </summary>
         static KeyCode KeyFromName(string name)
         {
@@ -95,17 +95,10 @@ namespace UnityEngine
                 case "down": return KeyCode.DownArrow;
                 case "left": return KeyCode.LeftArrow;
                 case "right": return KeyCode.RightArrow;
-                case "space": return KeyCode.Space;
-                case "escape": return KeyCode.Escape;
-                case "return": return KeyCode.Return;
             }
             if (name.Length == 1 && name[0] >= 'a' && name[0] <= 'z')
             {
                 return KeyCode.A + (name[0] - 'a');
-            }
-            if (name.Length == 1 && name[0] >= '0' && name[0] <= '9')
-            {
-                return KeyCode.Alpha0 + (name[0] - '0');
             }
             throw new System.ArgumentException("Input Key named: " + name + " is unknown");
         }

@@ -82,11 +82,6 @@ namespace UnityEngine
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         public static void Destroy(Object obj)
         {
             Engine.ScheduleDestroy(obj);
@@ -94,15 +89,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if (target is Component c)
-            {
-                go = c.gameObject;
-            }
-            if (go != null)
-            {
-                go.transform.root.gameObject.SetScene(Engine.dont_destroy_scene);
-            }
+            ((GameObject)target).transform.root.gameObject.SetScene(Engine.dont_destroy_scene);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -114,19 +101,15 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             List<T> found = new List<T>();
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.objects)
             {
                 if (!go.activeInHierarchy)
                 {
                     continue;
                 }
-                if (go is T g)
-                {
-                    found.Add(g);
-                }
                 foreach (Component c in go.components)
                 {
-                    if (c is T t && !c.destroyed)
+                    if (c is T t)
                     {
                         found.Add(t);
                     }
@@ -153,10 +136,6 @@ namespace UnityEngine
         static T Copy<T>(T original, Transform parent, bool posed, Vector3 position, Quaternion rotation) where T : Object
         {
             GameObject source = original as GameObject;
-            if (original is Component oc)
-            {
-                source = oc.gameObject;
-            }
             if (source == null)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -172,13 +151,6 @@ namespace UnityEngine
                     if (pair.Key is Component from)
                     {
                         CopyFields(from, (Component)pair.Value, map);
-                    }
-                }
-                foreach (KeyValuePair<Object, Object> pair in map)
-                {
-                    if (pair.Value is Component to)
-                    {
-                        to.OnCopied();
                     }
                 }
                 Transform t = copy.transform;
@@ -200,10 +172,6 @@ namespace UnityEngine
                 Engine.loading--;
             }
             Engine.WakeTree(copy);
-            if (original is Component)
-            {
-                return (T)map[original];
-            }
             return copy as T;
         }
 

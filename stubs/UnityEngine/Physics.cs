@@ -199,7 +199,6 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
 
         public override Bounds bounds
@@ -208,7 +207,7 @@ namespace UnityEngine
             {
                 Vector3 s = transform.lossyScale;
                 float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-                return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2);
+                return new Bounds(transform.position, new Vector3(r, r, r) * 2);
             }
         }
     }
@@ -320,7 +319,7 @@ namespace UnityEngine
         static List<Collider> Colliders()
         {
             List<Collider> all = new List<Collider>();
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.objects)
             {
                 if (!go.activeInHierarchy)
                 {
@@ -328,7 +327,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    if (c is Collider col && col.enabled && !col.destroyed)
+                    if (c is Collider col && col.enabled)
                     {
                         all.Add(col);
                     }
@@ -342,7 +341,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Simulate(float dt)
         {
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.objects)
             {
                 Rigidbody rb = go.GetComponent<Rigidbody>();
                 if (rb != null && !rb.isKinematic && go.activeInHierarchy)

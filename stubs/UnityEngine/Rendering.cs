@@ -34,20 +34,8 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        bool is_enabled = true;
-        Material shared;
-
-        public bool enabled
-        {
-            get { return is_enabled; }
-            set { is_enabled = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return shared; }
-            set { shared = value; }
-        }
+        public bool enabled = true;
+        public Material sharedMaterial;
 
         // Like Unity: the first read makes this renderer's own copy of the shared material and keeps
         // using it; a material assigned from outside (or one copied along by Instantiate, which
@@ -56,16 +44,16 @@ namespace UnityEngine
         {
             get
             {
-                if (shared == null || shared.owner != this)
+                if (sharedMaterial == null || sharedMaterial.owner != this)
                 {
-                    Material m = shared == null ? new Material { name = "Default-Material" } : new Material(shared);
+                    Material m = sharedMaterial == null ? new Material { name = "Default-Material" } : new Material(sharedMaterial);
                     m.name = m.name + " (Instance)";
                     m.owner = this;
-                    shared = m;
+                    sharedMaterial = m;
                 }
-                return shared;
+                return sharedMaterial;
             }
-            set { shared = value; }
+            set { sharedMaterial = value; }
         }
     }
 
@@ -135,29 +123,23 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        Mesh shared;
-
-        public Mesh sharedMesh
-        {
-            get { return shared; }
-            set { shared = value; }
-        }
+        public Mesh sharedMesh;
 
         // Like Renderer.material: the first read gives this filter its own copy of the shared mesh.
         public Mesh mesh
         {
             get
             {
-                if (shared == null || shared.owner != this)
+                if (sharedMesh == null || sharedMesh.owner != this)
                 {
-                    Mesh m = shared == null ? new Mesh() : new Mesh(shared);
+                    Mesh m = sharedMesh == null ? new Mesh() : new Mesh(sharedMesh);
                     m.name = m.name + " Instance";
                     m.owner = this;
-                    shared = m;
+                    sharedMesh = m;
                 }
-                return shared;
+                return sharedMesh;
             }
-            set { shared = value; }
+            set { sharedMesh = value; }
         }
     }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parent_transform; }
-            set { SetParent(value, true); }
         }
 
         public Transform root
@@ -86,7 +85,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles
         {
             get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 forward
@@ -107,11 +105,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
-        }
-
-        public Vector3 TransformPoint(Vector3 point)
-        {
-            return localToWorldMatrix.MultiplyPoint(point);
         }
 
         public void Rotate(Vector3 axis, float angle)

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI): controls as plain values; no callbacks wired (the host sends the handler calls).
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -23,12 +22,8 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
-        public virtual void Select()
+        public void Select()
         {
-            if (EventSystem.current != null)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject);
-            }
         }
     }
 

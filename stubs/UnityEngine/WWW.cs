@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : YieldInstruction, IDisposable
     {
         private readonly byte[] data = new byte[0];
 
@@ -29,11 +29,6 @@ namespace UnityEngine
                 t.LoadImage(data);
                 return t;
             }
-        }
-
-        public override bool keepWaiting
-        {
-            get { return false; }
         }
 
         public void Dispose()
