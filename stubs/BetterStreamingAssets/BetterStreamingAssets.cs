@@ -53,6 +53,6 @@ public static class BetterStreamingAssets
 
     static string FullPath(string path)
     {
-        return Path.IsPathRooted(path) ? path : Path.Combine(UnityEngine.Application.streamingAssetsPath ?? "", path);
+        return Path.IsPathRooted(path) ? path : Path.Combine(UnityEngine.Application.streamingAssetsPath, path);
     }
 }

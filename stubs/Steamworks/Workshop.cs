@@ -42,12 +42,11 @@ namespace Steamworks
 
         /// <summary>
         /// Publishes a copy of the folder with the preview, title and description, and subscribes
-        /// the author to it. Returns the new item's id, or 0 when the folder or the preview is
-        /// missing.
+        /// the author to it. Returns the new item's id, or 0 when the preview is missing.
         /// </summary>
         public static ulong Publish(string folder, string preview_file, string title, string description)
         {
-            if (folder == null || preview_file == null || !Directory.Exists(folder) || !File.Exists(preview_file))
+            if (!File.Exists(preview_file))
             {
                 return 0;
             }
@@ -122,23 +121,11 @@ namespace Steamworks
         }
 
         /// <summary>
-        /// Copies the item's content into its install folder, replacing an older copy. False when
-        /// there is no such item.
+        /// Copies the item's content into its install folder.
         /// </summary>
         public static bool Download(ulong id)
         {
-            string content = Path.Combine(ItemFolder(id), "content");
-            if (!Exists(id) || !Directory.Exists(content))
-            {
-                return false;
-            }
-
-            string install = InstallFolder(id);
-            if (Directory.Exists(install))
-            {
-                Directory.Delete(install, true);
-            }
-            CopyFolder(content, install);
+            CopyFolder(Path.Combine(ItemFolder(id), "content"), InstallFolder(id));
             return true;
         }
 
@@ -154,7 +141,7 @@ namespace Steamworks
 
             WorkshopItemDetails details = JsonUtility.FromJson<WorkshopItemDetails>(File.ReadAllText(Path.Combine(ItemFolder(id), "item.json")));
             details.item_folder = ItemFolder(id);
-            details.preview_path = Path.Combine(ItemFolder(id), details.preview ?? "");
+            details.preview_path = Path.Combine(ItemFolder(id), details.preview);
             details.install_folder = Directory.Exists(InstallFolder(id)) ? InstallFolder(id) : null;
             return details;
         }

@@ -9,7 +9,7 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
 
@@ -42,7 +42,6 @@ namespace UnityEngine
         {
             if (!isActiveAndEnabled)
             {
-                Engine.LogMessage("warning: Can not play a disabled audio source");
                 return;
             }
             // Like Unity, Play on a paused source resumes it.
@@ -73,17 +72,10 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            if (clip == null)
+            if (isActiveAndEnabled)
             {
-                Engine.LogMessage("error: PlayOneShot was called with a null AudioClip.");
-                return;
+                oneShots.Add(clip);
             }
-            if (!isActiveAndEnabled)
-            {
-                Engine.LogMessage("warning: Can not play a disabled audio source");
-                return;
-            }
-            oneShots.Add(clip);
         }
     }
 }

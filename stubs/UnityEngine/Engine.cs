@@ -25,8 +25,7 @@ namespace UnityEngine
         internal static Scene active_scene = new Scene("", 0);
 
         /// <summary>
-        /// Everything logged (print, warnings, errors, opened URLs, exceptions thrown by scripts),
-        /// in order.
+        /// Everything logged (print, errors, opened URLs, exceptions thrown by scripts), in order.
         /// </summary>
         public static List<string> Log = new List<string>();
         /// <summary>
@@ -75,14 +74,8 @@ namespace UnityEngine
         public static void Build(Action build)
         {
             loading++;
-            try
-            {
-                build();
-            }
-            finally
-            {
-                loading--;
-            }
+            build();
+            loading--;
             if (loading == 0)
             {
                 WakePending();

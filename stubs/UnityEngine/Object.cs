@@ -136,41 +136,30 @@ namespace UnityEngine
         static T Copy<T>(T original, Transform parent, bool posed, Vector3 position, Quaternion rotation) where T : Object
         {
             GameObject source = original as GameObject;
-            if (source == null)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             Engine.loading++;
-            GameObject copy;
-            try
+            GameObject copy = CopyTree(source, map);
+            foreach (KeyValuePair<Object, Object> pair in map)
             {
-                copy = CopyTree(source, map);
-                foreach (KeyValuePair<Object, Object> pair in map)
+                if (pair.Key is Component from)
                 {
-                    if (pair.Key is Component from)
-                    {
-                        CopyFields(from, (Component)pair.Value, map);
-                    }
-                }
-                Transform t = copy.transform;
-                t.localPosition = source.transform.localPosition;
-                t.localRotation = source.transform.localRotation;
-                t.localScale = source.transform.localScale;
-                if (parent != null)
-                {
-                    t.SetParent(parent, false);
-                }
-                if (posed)
-                {
-                    t.position = position;
-                    t.rotation = rotation;
+                    CopyFields(from, (Component)pair.Value, map);
                 }
             }
-            finally
+            Transform t = copy.transform;
+            t.localPosition = source.transform.localPosition;
+            t.localRotation = source.transform.localRotation;
+            t.localScale = source.transform.localScale;
+            if (parent != null)
             {
-                Engine.loading--;
+                t.SetParent(parent, false);
             }
+            if (posed)
+            {
+                t.position = position;
+                t.rotation = rotation;
+            }
+            Engine.loading--;
             Engine.WakeTree(copy);
             return copy as T;
         }

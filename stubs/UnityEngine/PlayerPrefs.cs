@@ -16,37 +16,20 @@ namespace UnityEngine
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { WriteIndented = true };
         static Store store;
-        static string store_folder;
 
-        static string FilePath(string folder)
+        static string FilePath
         {
-            return Path.Combine(folder, "playerprefs.json");
+            get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); }
         }
 
-        // The values of the current data folder, read from its file on first use (none without a
-        // folder or a readable file).
+        // The values of the current data folder, read from its file (if there is one) on first use.
         static Store Data
         {
             get
             {
-                string folder = Application.persistentDataPath;
-                if (store == null || store_folder != folder)
+                if (store == null)
                 {
-                    store = null;
-                    store_folder = folder;
-                    if (!string.IsNullOrEmpty(folder) && File.Exists(FilePath(folder)))
-                    {
-                        try
-                        {
-                            store = JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath(folder)), options);
-                        }
-                        catch (JsonException)
-                        {
-                        }
-                    }
-                    store = store ?? new Store();
-                    store.ints = store.ints ?? new Dictionary<string, int>();
-                    store.strings = store.strings ?? new Dictionary<string, string>();
+                    store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), options) : new Store();
                 }
                 return store;
             }
@@ -58,20 +41,11 @@ namespace UnityEngine
         internal static void Reload()
         {
             store = null;
-            store_folder = null;
         }
 
         static void Save()
         {
-            Store s = Data;
-            if (string.IsNullOrEmpty(store_folder))
-            {
-                return;
-            }
-            Directory.CreateDirectory(store_folder);
-            string path = FilePath(store_folder);
-            File.WriteAllText(path + ".tmp", JsonSerializer.Serialize(s, options));
-            File.Move(path + ".tmp", path, true);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, options));
         }
 
         public static bool HasKey(string key)
@@ -109,7 +83,7 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             DeleteOther(key);
-            Data.strings[key] = value ?? "";
+            Data.strings[key] = value;
             Save();
         }
 

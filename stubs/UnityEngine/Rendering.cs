@@ -72,22 +72,17 @@ namespace UnityEngine
         public int positionCount
         {
             get { return positions.Length; }
-            set { System.Array.Resize(ref positions, value < 0 ? 0 : value); }
+            set { System.Array.Resize(ref positions, value); }
         }
 
         public void SetPosition(int index, Vector3 position)
         {
-            if (index < 0 || index >= positions.Length)
-            {
-                Engine.LogMessage("error: LineRenderer.SetPosition index out of bounds!");
-                return;
-            }
             positions[index] = position;
         }
 
         public Vector3 GetPosition(int index)
         {
-            return index >= 0 && index < positions.Length ? positions[index] : Vector3.zero;
+            return positions[index];
         }
     }
 
@@ -109,7 +104,7 @@ namespace UnityEngine
         public Vector3[] vertices
         {
             get { return (Vector3[])verts.Clone(); }
-            set { verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
+            set { verts = (Vector3[])value.Clone(); }
         }
 
         public void RecalculateNormals()

@@ -49,21 +49,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void RaiseSceneLoaded(Scene s)
         {
-            if (sceneLoaded == null)
-            {
-                return;
-            }
-            foreach (Delegate d in sceneLoaded.GetInvocationList())
-            {
-                try
-                {
-                    ((Action<Scene, LoadSceneMode>)d)(s, LoadSceneMode.Single);
-                }
-                catch (Exception e)
-                {
-                    Engine.LogException(e);
-                }
-            }
+            sceneLoaded?.Invoke(s, LoadSceneMode.Single);
         }
 
         internal static void ClearHandlers()

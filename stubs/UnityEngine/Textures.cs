@@ -1,5 +1,4 @@
 // Stand-in for Unity's textures, sprites and screenshots: sizes and RGBA pixels, PNG/JPG decoding and encoding through StbImageSharp/StbImageWriteSharp; rendered pixels are always blank.
-using System;
 using System.IO;
 using StbImageSharp;
 using StbImageWriteSharp;
@@ -30,9 +29,9 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            this.width = Math.Max(width, 0);
-            this.height = Math.Max(height, 0);
-            pixels = new byte[this.width * this.height * 4];
+            this.width = width;
+            this.height = height;
+            pixels = new byte[width * height * 4];
         }
 
         /// <summary>
@@ -72,7 +71,7 @@ namespace UnityEngine
         public byte[] EncodeToJPG(int quality)
         {
             MemoryStream stream = new MemoryStream();
-            new ImageWriter().WriteJpg(pixels, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, Math.Clamp(quality, 1, 100));
+            new ImageWriter().WriteJpg(pixels, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
             return stream.ToArray();
         }
     }
@@ -101,13 +100,12 @@ namespace UnityEngine
     public static class ScreenCapture
     {
         /// <summary>
-        /// Writes a blank (black) PNG the size of the screen at once; a relative name is put under
-        /// Application.persistentDataPath. superSize is not applied: a blank 5760x3240 PNG (size 3)
-        /// takes about 2 s to encode here, against about 0.25 s at 1920x1080.
+        /// Writes a blank (black) PNG the size of the screen under Application.persistentDataPath at
+        /// once. superSize is not applied: a blank 5760x3240 PNG takes about 2 s to encode here.
         /// </summary>
         public static void CaptureScreenshot(string filename, int superSize)
         {
-            string path = Path.IsPathRooted(filename) ? filename : Application.persistentDataPath + "/" + filename;
+            string path = Application.persistentDataPath + "/" + filename;
             byte[] blank = new byte[Screen.width * Screen.height * 3];
             using (FileStream file = File.Create(path))
             {
