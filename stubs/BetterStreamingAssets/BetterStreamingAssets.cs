@@ -22,8 +22,7 @@ public static class BetterStreamingAssets
         EnumerationOptions options = new EnumerationOptions
         {
             RecurseSubdirectories = searchOption == SearchOption.AllDirectories,
-            MatchCasing = MatchCasing.CaseInsensitive,
-            IgnoreInaccessible = true
+            MatchCasing = MatchCasing.CaseInsensitive
         };
         string[] files = Directory.GetFiles(root, searchPattern, options);
         string prefix = path.Replace('\\', '/').TrimEnd('/');

@@ -159,7 +159,7 @@ namespace Steamworks
                 foreach (string line in File.ReadAllLines(SubscribedFile))
                 {
                     ulong id;
-                    if (ulong.TryParse(line.Trim(), out id))
+                    if (ulong.TryParse(line, out id))
                     {
                         ids.Add(id);
                     }
@@ -171,12 +171,7 @@ namespace Steamworks
         private static void WriteSubscribed(List<ulong> ids)
         {
             Directory.CreateDirectory(Root);
-            List<string> lines = new List<string>();
-            foreach (ulong id in ids)
-            {
-                lines.Add(id.ToString());
-            }
-            File.WriteAllLines(SubscribedFile, lines);
+            File.WriteAllLines(SubscribedFile, ids.ConvertAll(id => id.ToString()));
         }
 
         private static void CopyFolder(string from, string to)

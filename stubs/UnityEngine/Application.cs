@@ -43,26 +43,11 @@ namespace UnityEngine
         Windowed
     }
 
-    public struct Resolution : IEquatable<Resolution>
+    public struct Resolution
     {
         public int width { get; set; }
         public int height { get; set; }
         public int refreshRate { get; set; }
-
-        public bool Equals(Resolution other)
-        {
-            return width == other.width && height == other.height && refreshRate == other.refreshRate;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Resolution r && Equals(r);
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(width, height, refreshRate);
-        }
     }
 
     public static class Screen
