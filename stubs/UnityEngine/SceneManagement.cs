@@ -49,7 +49,15 @@ namespace UnityEngine.SceneManagement
 
         internal static void RaiseSceneLoaded(Scene s)
         {
-            sceneLoaded?.Invoke(s, LoadSceneMode.Single);
+            // Like Unity: a handler's exception is logged and the handlers after it are skipped.
+            try
+            {
+                sceneLoaded?.Invoke(s, LoadSceneMode.Single);
+            }
+            catch (Exception e)
+            {
+                Engine.LogException(e);
+            }
         }
 
         internal static void ClearHandlers()
