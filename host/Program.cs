@@ -15,7 +15,7 @@ public static class Program
         {
             if (args[i] == "--data")
             {
-                data = args[i + 1];
+                data = Path.GetFullPath(args[i + 1]);
             }
             else if (args[i] == "--assets")
             {

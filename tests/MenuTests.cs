@@ -110,6 +110,34 @@ public class MenuTests
         Play.Clean();
     }
 
+    // The start makes a relative --data folder full, as Unity's persistentDataPath is, so the level lists read it.
+    [Fact]
+    public void StartListsUserLevelsOfARelativeDataFolder()
+    {
+        string cwd = Environment.CurrentDirectory;
+        TextReader stdin = Console.In;
+        TextWriter stdout = Console.Out;
+        StringWriter output = new StringWriter();
+        Environment.CurrentDirectory = Play.NewFolder();
+        Play.data = Path.GetFullPath("mydata");
+        Play.Level("one", Vector3.zero, Vector3.zero);
+        Console.SetIn(new StringReader("frames 130\ncall GUI OpenLevelsGUI\ncall GUI OpenUserLevels\nframes 1\nshow levels/panel/scroll/buttons\n"));
+        Console.SetOut(output);
+        try
+        {
+            Program.Main(new[] { "--data", "mydata" });
+        }
+        finally
+        {
+            Environment.CurrentDirectory = cwd;
+            Console.SetIn(stdin);
+            Console.SetOut(stdout);
+            Engine.EchoLog = false;
+            Commands.Output = s => { };
+        }
+        Assert.Contains("name text \"one\"", output.ToString());
+    }
+
     [Fact]
     public void Job04_SettingsReachTheGameAndApplyWritesTheFile()
     {
