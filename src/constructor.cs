@@ -1096,7 +1096,8 @@ public class constructor : MonoBehaviour
 
         temp_undo = null;
 
-        if (root_obj.transform.childCount == 0)
+        // Destroy takes effect at the end of the frame, so o is still counted here.
+        if (root_obj.transform.childCount == 1)
         {
             temp_save_file_name = "";
             ClearWorkshopData();
@@ -1266,6 +1267,11 @@ public class constructor : MonoBehaviour
         if(Physics.Raycast(main_cam.ScreenPointToRay(screen_pos), out hit, 1000, def_layer))
         {
             obj_info info = hit.collider.GetComponentInParent<obj_info>();
+
+            if (info == null)
+            {
+                return;
+            }
 
             GameObject hit_obj = info.gameObject;
 
@@ -2040,6 +2046,8 @@ public class constructor : MonoBehaviour
 
         screenshot_camera.targetTexture = null;
         RenderTexture.active = null;
+        Destroy(render_tex);
+        Destroy(texture);
 
         level_end.SetActive(true);
     }
@@ -2341,6 +2349,10 @@ public class constructor : MonoBehaviour
             }
             catch(System.ArgumentNullException)
             {
+            }
+            finally
+            {
+                fs.Close();
             }
 
             LoadBall(save.ball);

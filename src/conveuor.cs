@@ -70,6 +70,8 @@ public class conveuor : MonoBehaviour
                     texture_offset.y += treck_speed * Time.deltaTime;
                     treck_material.SetTextureOffset ("_MainTex", texture_offset);
 
+                    // Bodies destroyed while on the track are dropped, as they send no exit.
+                    bodyes.RemoveAll (b => b == null);
                     for (int i = 0; i < bodyes.Count; i++) {
                         bodyes [i].transform.position += transform.forward * speed;
                     }
@@ -82,7 +84,7 @@ public class conveuor : MonoBehaviour
     {
         // Each contact is checked so a body is listed once, whichever of its colliders touches.
         for (int i = 0; i < collision.contacts.Length; i++) {
-            Rigidbody rg = collision.contacts [i].otherCollider.GetComponent<Rigidbody> ();
+            Rigidbody rg = collision.contacts [i].otherCollider.attachedRigidbody;
             if (rg != null) {
                 if (!rg.isKinematic) {
                     if (!bodyes.Contains (rg)) {
@@ -94,8 +96,8 @@ public class conveuor : MonoBehaviour
     }
 
     /// <summary>
-    /// Removal looks up the Rigidbody on the collision transform, not the contact collider used
-    /// when adding.
+    /// Removal looks up the Rigidbody on the collision transform, the same body that adding finds
+    /// through the contact collider.
     /// </summary>
     void OnCollisionExit(Collision collision)
     {

@@ -94,6 +94,7 @@ public class door : MonoBehaviour
 
     void Off()
     {
+        anim.SetBool("Open", false);
         if (rend != null)
         {
             rend.material = off_material;

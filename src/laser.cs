@@ -19,6 +19,11 @@ public class AddetiveRay{
 public class laser : MonoBehaviour {
     private float hit_dist = 1000f;
     /// <summary>
+    /// Most segments the beam is cast in; a mirror hit by the last one ends the beam there, so
+    /// mirrors facing each other do not bounce it without end.
+    /// </summary>
+    private int max_rays = 32;
+    /// <summary>
     /// Starts paused, so no rays are cast until Pause(false) is received.
     /// </summary>
     private bool pause = true;
@@ -107,7 +112,7 @@ public class laser : MonoBehaviour {
 
     /// <summary>
     /// The list can grow inside this loop when TestForMirror appends a reflected ray, so rays.Count
-    /// is re-read every pass and the new ray is cast in the same frame.
+    /// is re-read every pass and the new ray is cast in the same frame, up to max_rays.
     /// </summary>
     void CastRays()
     {
@@ -208,16 +213,16 @@ public class laser : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns true when r hit a mirror and makes sure ray nr carries the reflection. A new ray is
-    /// appended only when r had no mirror before; after that it is reused, so one bounce never adds
-    /// two rays.
+    /// Returns true when r hit a mirror short of max_rays and makes sure ray nr carries the
+    /// reflection. A new ray is appended only when r had no mirror before; after that it is reused,
+    /// so one bounce never adds two rays.
     /// </summary>
     bool TestForMirror(AddetiveRay r, int nr)
     {
         if(r.hit.collider != null)
         {
             var morr = r.hit.collider.GetComponent<mirror>();
-            if(morr != null)
+            if(morr != null && nr < max_rays)
             {
                 if(r.morr != morr)
                 {

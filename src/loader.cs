@@ -82,8 +82,6 @@ public class loader : MonoBehaviour {
         {
             if (!stay)
             {
-                // The two branches are separate ifs, so after a turn at min the dir == 1 branch
-                // runs in the same frame and moves the platform once more.
                 if (dir == -1)
                 {
                     pos += (dir * (speed * Time.deltaTime));
@@ -97,7 +95,7 @@ public class loader : MonoBehaviour {
                     // puts the platform 8 units below its saved position.
                     floor.MovePosition(floor_pos + transform.TransformDirection(axis) * pos);
                 }
-                if (dir == 1)
+                else if (dir == 1)
                 {
                     pos += (dir * (speed * Time.deltaTime));
                     if (pos >= max)

@@ -23,8 +23,8 @@ public class magnet : MonoBehaviour {
     {
         is_on = false;
     }
-    // Update is called once per frame
-    void Update () {
+    // The pull is a continuous force, so it is applied once per physics step.
+    void FixedUpdate () {
         if (is_on)
         {
             for (int i = 0; i < metals.Count; i++)

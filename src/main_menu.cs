@@ -88,9 +88,10 @@ public class main_menu : MonoBehaviour {
                         System.IO.Directory.CreateDirectory(Application.streamingAssetsPath + "/resave/" + story_levels_dirs[i].Name);
 
                         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binF2 = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                        System.IO.FileStream file2 = System.IO.File.Create(Application.streamingAssetsPath + "/resave/" + story_levels_dirs[i].Name + "/" + System.IO.Path.GetFileNameWithoutExtension(story_levels_files[j].Name) + ".lev");
-                        binF2.Serialize(file2, save_un);
-                        file2.Close();
+                        using (System.IO.FileStream file2 = System.IO.File.Create(Application.streamingAssetsPath + "/resave/" + story_levels_dirs[i].Name + "/" + System.IO.Path.GetFileNameWithoutExtension(story_levels_files[j].Name) + ".lev"))
+                        {
+                            binF2.Serialize(file2, save_un);
+                        }
                         file.Close();
                         // Expects a .jpg with the same base name next to each .lev.
                         System.IO.File.Copy(Application.streamingAssetsPath + "/levels/" + story_levels_dirs[i].Name + "/" + System.IO.Path.GetFileNameWithoutExtension(story_levels_files[j].Name) + ".jpg", Application.streamingAssetsPath + "/resave/" + story_levels_dirs[i].Name + "/" + System.IO.Path.GetFileNameWithoutExtension(story_levels_files[j].Name) + ".jpg");
@@ -98,7 +99,10 @@ public class main_menu : MonoBehaviour {
                     catch (System.ArgumentNullException)
                     {
                     }
-                    file.Close();
+                    finally
+                    {
+                        file.Close();
+                    }
                 }
             }
             

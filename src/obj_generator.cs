@@ -36,7 +36,7 @@ public class obj_generator : MonoBehaviour {
 
 	/// <summary>
 	/// Reached by message when the particle system stops; spawns nothing outside a running scene,
-	/// and can_play stays false until a spawn succeeds.
+	/// and either way the launcher can play again.
 	/// </summary>
 	private void PartsStop() {
 		if (game_on) {
@@ -47,8 +47,8 @@ public class obj_generator : MonoBehaviour {
 			// simulation.
 			new_obj.SendMessage("SaveStartPos", SendMessageOptions.DontRequireReceiver); // сохраняем его положение
 			new_obj.SendMessage("Pause", false, SendMessageOptions.DontRequireReceiver); // снимаем объект с паузы
-			can_play = true;
 		}
+		can_play = true;
 	}
 
 	private void SaveStartPos() {

@@ -99,6 +99,7 @@ public class orbit_camera : MonoBehaviour {
 			// Если объект выбран
 			if (locked) {
 				target_point = target.position;
+				delta_pos = Vector3.zero;
 
 			}
 
@@ -149,7 +150,7 @@ public class orbit_camera : MonoBehaviour {
 			target_point += delta_pos;
 
 			// Позиция камеры
-			transform.position = Vector3.Lerp(transform.position, target_point, speed*Time.deltaTime);
+			transform.position = Vector3.Lerp(transform.position, target_point, speed*Time.unscaledDeltaTime);
 
 			// Ignores look and zoom while the pointer is over UI, so scrolling a menu does not
 			// zoom.
@@ -206,6 +207,9 @@ public class orbit_camera : MonoBehaviour {
 	}
 
 	void FindNewTarget() {
-		target = GameObject.FindGameObjectWithTag("Player").transform;
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
+		if (player != null) {
+			target = player.transform;
+		}
 	}
 }

@@ -17,11 +17,8 @@ public class phy_obj_hit_effect : MonoBehaviour {
 	}
 	
 	void OnCollisionEnter (Collision coll) {
-		// Counts every contact point here, but exit removes only one per collision, so the count
-		// can stay above zero.
-		for (int i = 0; i < coll.contacts.Length; i++) {
-			contacts++;
-		}
+		// Counts one per collision, as exit removes one per collision.
+		contacts++;
 
 		float impulse = coll.relativeVelocity.magnitude;
 		

@@ -162,7 +162,7 @@ public class steam_atchvments : MonoBehaviour {
         {
             try
             {
-                atch = JsonUtility.FromJson<AtchivmentsData>(File.ReadAllText(Application.persistentDataPath + "/atch.dat"));
+                atch = JsonUtility.FromJson<AtchivmentsData>(File.ReadAllText(Application.persistentDataPath + "/atch.dat")) ?? new AtchivmentsData();
 
             }
             catch (ArgumentException)

@@ -22,10 +22,9 @@ public class trampline : MonoBehaviour
         for (int i = 0; i < col.contacts.Length; i++)
         {
             Rigidbody r = col.contacts[i].otherCollider.GetComponent<Rigidbody>();
-            if (r != null)
+            // A body with several contact points is added once, so it gets one impulse on exit.
+            if (r != null && !bs.Contains(r))
             {
-                // A body with several contact points is added once per point, so it can appear in
-                // the list several times.
                 bs.Add(r);
                 aud.Play();
                 // The small lift keeps the body from resting in the pad before the exit impulse.
@@ -40,8 +39,6 @@ public class trampline : MonoBehaviour
             Rigidbody r = collision.collider.GetComponent<Rigidbody>();
             if (bs[i] == r)
             {
-                // Remove takes out only the first matching entry while the loop keeps going, so
-                // duplicates of one body can each give another impulse.
                 r.AddForce(transform.up * force, ForceMode.Impulse);
                 bs.Remove(r);
             }

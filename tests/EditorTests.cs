@@ -210,6 +210,15 @@ public class EditorTests
         Assert.Empty(Placed());
         Assert.Empty(Object.FindObjectsOfType<edit_switch_button>());
         Assert.True(C.state == "building" && !On("remove_all"));
+
+        // Removing the last object forgets the save name: fast save asks for one.
+        GameObject last = Place("static_cube", 2, 0);
+        SaveAs("last");
+        Gui("GoToRemoveObjects");
+        ClickAt(last.transform.position);
+        Gui("CanselRemoveObjects");
+        Gui("FastSave");
+        Assert.True(On("save_gui/save_input"));
         Play.Clean();
     }
 
@@ -387,6 +396,10 @@ public class EditorTests
         GameObject box = Place("box", 2, 0);
         Vector3 box_start = box.transform.position;
         orbit_camera cam = Object.FindObjectOfType<orbit_camera>();
+        Engine.Hold(KeyCode.Mouse2);
+        Play.Frames(1);
+        Engine.MoveMouse(Input.mousePosition.x + 100, Input.mousePosition.y);
+        Play.Frames(1);
         Vector3 cam_start = cam.transform.position;
         Gui("TestGame");
         Assert.True(C.state == "game_test" && Play.Active("GUI/game_test") && !Play.Active("GUI/editor") && !Play.Active("level_end"));
@@ -396,6 +409,7 @@ public class EditorTests
         Engine.Hold(KeyCode.W);
         Play.Frames(30);
         Engine.Release(KeyCode.W);
+        Engine.Release(KeyCode.Mouse2);
         Assert.NotEqual(Scenes.ball_start, ball.transform.position);
         Assert.NotEqual(box_start, box.transform.position);
 

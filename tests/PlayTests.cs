@@ -278,6 +278,8 @@ public class PlayTests
         Assert.False(anim.GetBool("Open"));
         Play.ById("d1").SendMessage("On");
         Assert.True(anim.GetBool("Open"));
+        Play.ById("d1").SendMessage("Off");
+        Assert.False(anim.GetBool("Open"));
         Play.Clean();
     }
 
@@ -337,6 +339,13 @@ public class PlayTests
         Play.Frames(5);
         Assert.True(Rb("x1").velocity.z > 0);
         Assert.Equal(Vector3.zero, Rb("b1").velocity);
+        // The pull over 0.3 s is the same at 120 and at 60 frames a second.
+        Rb("x1").velocity = Vector3.zero;
+        Engine.Frames(36, 1f / 120);
+        float fast = Rb("x1").velocity.z;
+        Rb("x1").velocity = Vector3.zero;
+        Play.Frames(18);
+        Assert.InRange(fast / Rb("x1").velocity.z, 0.8f, 1.25f);
         Put("ball", V(3, 0.5f, 0));
         Holds(() => Rb("x1").velocity);
         Play.Clean();
@@ -394,7 +403,8 @@ public class PlayTests
     {
         LevelSimpleObject mir = Play.Obj("mirror", "m1", V(-10, 0.2f, 5));
         mir.rot_y = -45;
-        Start(Play.Obj("laser", "l1", V(-10, 0.2f, 0)), mir, Play.Obj("conveyor", "c1", V(0, 0, 10)), Play.Switch("w1", V(-5, 0, 4.6f), true, "c1"));
+        Start(Play.Obj("laser", "l1", V(-10, 0.2f, 0)), mir, Play.Obj("conveyor", "c1", V(0, 0, 10)), Play.Switch("w1", V(-5, 0, 4.6f), true, "c1"),
+            Play.Obj("mirror", "m2", V(-20, 0.2f, 0)));
         laser beam = Play.ById("l1").GetComponentInChildren<laser>();
         LineRenderer line = beam.GetComponent<LineRenderer>();
         Assert.Equal(2, beam.rays.Count);
@@ -405,6 +415,12 @@ public class PlayTests
         Put("m1", V(-20, 0.2f, 5));
         Assert.Single(beam.rays);
         Assert.False(On("c1"));
+
+        // A mirror at the laser's mouth and one facing it bounce the beam between them: the frame still ends.
+        Play.ById("m1").transform.rotation = Quaternion.identity;
+        Put("m1", V(-10, 0.2f, 0.6f));
+        Put("m2", V(-10, 0.2f, 5));
+        Assert.True(beam.rays.Count > 2 && line.positionCount == beam.rays.Count + 1);
         Play.Clean();
     }
 
@@ -471,12 +487,18 @@ public class PlayTests
         Assert.InRange(dent.magnitude, 0.1f, 0.5001f);
         Assert.True(dent.x < 0 && dent.y < 0 && dent.z < 0);
         Assert.Equal(2, Object.FindObjectsOfType<phy_obj>().Length);
+        Play.ById("g1").SendMessage("On");
         Play.Call("GUI", "StopTest");
         Play.Frames(1);
         Assert.Equal(V(1.05f, 1.55f, 11.05f), Play.ById("b1").transform.position);
         Assert.Equal(Vector3.zero, Rb("b1").velocity);
         Assert.Equal(start, mesh.mesh.vertices);
         Assert.Single(Object.FindObjectsOfType<phy_obj>());
+        // The shot pending at the stop ends after it; the generator fires again in the next test play.
+        Play.Call("root/generator/parts", "OnParticleSystemStopped");
+        Play.Call("GUI", "TestGame");
+        Play.ById("g1").SendMessage("On");
+        Assert.True(Play.ById("g1").GetComponentInChildren<ParticleSystem>().isPlaying);
         Play.Clean();
     }
 
@@ -527,21 +549,24 @@ public class PlayTests
         Play.Clean();
     }
 
-    // A broken atch.dat starts the achievements afresh: falls are still counted and saved on quit.
+    // A broken or empty atch.dat starts the achievements afresh: falls are still counted and saved on quit.
     [Fact]
     public void BrokenAchievementsFile_StartsAfresh()
     {
-        string dir = Play.NewFolder();
-        File.WriteAllText(Path.Combine(dir, "atch.dat"), "{broken");
-        Play.Boot(null, dir);
-        Play.PlayLevel(Play.Level("l", Scenes.ball_start, far, Play.Obj("box", "b1", V(0, 0.5f, 10), true)));
-        Play.Call("level_start/parts", "OnParticleSystemStopped");
-        Rb("b1").velocity = V(0, -200, 0);
-        Play.Frames(150);
-        Play.Call("GUI", "EitToMainMenu");
-        Play.Until(() => Play.Scene == "main_menu");
-        Play.Call("GUI", "QuaitGame");
-        Assert.Equal(new[] { "b1" }, JsonUtility.FromJson<AtchivmentsData>(File.ReadAllText(Path.Combine(dir, "atch.dat"))).boxes);
-        Play.Clean();
+        foreach (string text in new[] { "{broken", "" })
+        {
+            string dir = Play.NewFolder();
+            File.WriteAllText(Path.Combine(dir, "atch.dat"), text);
+            Play.Boot(null, dir);
+            Play.PlayLevel(Play.Level("l", Scenes.ball_start, far, Play.Obj("box", "b1", V(0, 0.5f, 10), true)));
+            Play.Call("level_start/parts", "OnParticleSystemStopped");
+            Rb("b1").velocity = V(0, -200, 0);
+            Play.Frames(150);
+            Play.Call("GUI", "EitToMainMenu");
+            Play.Until(() => Play.Scene == "main_menu");
+            Play.Call("GUI", "QuaitGame");
+            Assert.Equal(new[] { "b1" }, JsonUtility.FromJson<AtchivmentsData>(File.ReadAllText(Path.Combine(dir, "atch.dat"))).boxes);
+            Play.Clean();
+        }
     }
 }
