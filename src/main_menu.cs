@@ -92,7 +92,6 @@ public class main_menu : MonoBehaviour {
                         {
                             binF2.Serialize(file2, save_un);
                         }
-                        file.Close();
                         // Expects a .jpg with the same base name next to each .lev.
                         System.IO.File.Copy(Application.streamingAssetsPath + "/levels/" + story_levels_dirs[i].Name + "/" + System.IO.Path.GetFileNameWithoutExtension(story_levels_files[j].Name) + ".jpg", Application.streamingAssetsPath + "/resave/" + story_levels_dirs[i].Name + "/" + System.IO.Path.GetFileNameWithoutExtension(story_levels_files[j].Name) + ".jpg");
                     }
