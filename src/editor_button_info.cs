@@ -21,8 +21,8 @@ public class editor_button_info : MonoBehaviour
     void Awake()
     {
         GameObject m_gui = GameObject.FindGameObjectWithTag("GUI");
-        parent_rect = m_gui.transform.Find("editor").GetComponent<RectTransform>() as RectTransform;
-        info_window = m_gui.transform.Find("editor/button_help_window").GetComponent<RectTransform>() as RectTransform;
+        parent_rect = m_gui.transform.Find("editor").GetComponent<RectTransform>();
+        info_window = m_gui.transform.Find("editor/button_help_window").GetComponent<RectTransform>();
         help_text = info_window.transform.Find("Text").GetComponent<Text>();
         StartCoroutine(GetText());
     }

@@ -40,7 +40,7 @@ public class obj_generator : MonoBehaviour {
 	/// </summary>
 	private void PartsStop() {
 		if (game_on) {
-			GameObject new_obj = (GameObject) Instantiate(obj, point.position, point.rotation); // создаём объект над пушкой
+			GameObject new_obj = Instantiate(obj, point.position, point.rotation); // создаём объект над пушкой
 			new_obj.transform.SetParent(root); // помещаем его в контейнер
 			created_objs.Add(new_obj); // заносим в массив созданных объектов
 			// Spawned items record their own start pose and are unpaused so they join the running

@@ -141,7 +141,7 @@ public class orbit_camera : MonoBehaviour {
 				}
 
 				if (Input.GetMouseButtonUp(2)) {
-					delta_pos = Vector2.zero;
+					delta_pos = Vector3.zero;
 				}
 			}
 
