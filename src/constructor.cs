@@ -903,7 +903,7 @@ public class constructor : MonoBehaviour
 
         Physics.Raycast(main_cam.ScreenPointToRay(screen_pos), out hit, 1000);
 
-        GameObject obj_to_build = temp_build_obj; ;
+        GameObject obj_to_build = temp_build_obj;
         Vector3 pos = main_cam.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, 10));
 
         if(hit.collider != null)
@@ -1487,7 +1487,7 @@ public class constructor : MonoBehaviour
         {
             if(t == switch_for_edit.objs[i].obj)
             {
-                switch_for_edit.objs[i].is_on = true; ;
+                switch_for_edit.objs[i].is_on = true;
             }
         }
     }
@@ -2042,7 +2042,7 @@ public class constructor : MonoBehaviour
 
         File.WriteAllBytes(Application.persistentDataPath + "/" + user_folder + "/" + file_name + "/" + file_name + ".jpg", bytes);
 
-        editor_window.gameObject.SetActive(true);
+        editor_window.SetActive(true);
 
         screenshot_camera.targetTexture = null;
         RenderTexture.active = null;

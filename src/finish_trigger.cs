@@ -56,8 +56,8 @@ public class finish_trigger : MonoBehaviour
         if (state == "move_player")
         {
             rel_dir = point.position - player.transform.position;
-            player.transform.position += (rel_dir).normalized * move_player_speed * Time.deltaTime;
-            player.transform.rotation = Quaternion.Lerp(player.transform.rotation, this.point.transform.rotation, move_player_speed*Time.deltaTime * 4);
+            player.transform.position += rel_dir.normalized * move_player_speed * Time.deltaTime;
+            player.transform.rotation = Quaternion.Lerp(player.transform.rotation, point.rotation, move_player_speed*Time.deltaTime * 4);
 
             // A 0.1 threshold avoids overshoot jitter from fixed-step movement.
             if (Vector3.Distance(point.position, player.transform.position) < 0.1f)
