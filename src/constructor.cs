@@ -2247,7 +2247,7 @@ public class constructor : MonoBehaviour
             }
 
             new_but.transform.SetParent(scroll_root.transform);
-            new_but.transform.localScale = new Vector3(1f, 1f, 1f);
+            new_but.transform.localScale = Vector3.one;
             new_but.transform.Find("name").GetComponent<Text>().text = str;
 
             Texture2D t2 = new Texture2D(2, 2);

@@ -541,7 +541,7 @@ public class settings_manager : MonoBehaviour {
     /// </summary>
     KeyCode GetAnyKey()
     {
-        KeyCode a = 0;
+        KeyCode a = KeyCode.None;
         foreach (KeyCode  k in Enum.GetValues(typeof(KeyCode)))
         {
             if (Input.GetKeyDown(k))
