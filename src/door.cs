@@ -148,12 +148,12 @@ public class door : MonoBehaviour
         if (!pause) {
             Rigidbody rb = other.GetComponent<Rigidbody> ();
             if (rb != null) {
-                phy_obj col = rb.GetComponent<phy_obj> ();
+                phy_obj po = rb.GetComponent<phy_obj> ();
                 ball_control bl = rb.GetComponent<ball_control>();
 
                 // Entry needs a physics-enabled phy_obj or the ball; exit below accepts any
                 // phy_obj, so removal is wider than entry.
-                if ((col != null && col.use_physics) || bl != null) {
+                if ((po != null && po.use_physics) || bl != null) {
                     enter_index.Add (rb);
                     if (is_on) {
                         anim.SetBool ("Open", true);
@@ -167,10 +167,10 @@ public class door : MonoBehaviour
         if (!pause) {
             Rigidbody rb = other.GetComponent<Rigidbody> ();
             if (rb != null) {
-                phy_obj col = rb.GetComponent<phy_obj> ();
+                phy_obj po = rb.GetComponent<phy_obj> ();
                 ball_control bl = rb.GetComponent<ball_control>();
 
-                if (col != null || bl != null) {
+                if (po != null || bl != null) {
                     enter_index.Remove (rb);
                     if (enter_index.Count == 0) {
                         anim.SetBool ("Open", false);

@@ -9,7 +9,7 @@ public class trampline : MonoBehaviour
 {
     public float force = 10;
 
-    List<Rigidbody> bs = new List<Rigidbody>();
+    List<Rigidbody> bodies = new List<Rigidbody>();
 
     public AudioSource aud;
     void Awake()
@@ -23,9 +23,9 @@ public class trampline : MonoBehaviour
         {
             Rigidbody r = col.contacts[i].otherCollider.GetComponent<Rigidbody>();
             // A body with several contact points is added once, so it gets one impulse on exit.
-            if (r != null && !bs.Contains(r))
+            if (r != null && !bodies.Contains(r))
             {
-                bs.Add(r);
+                bodies.Add(r);
                 aud.Play();
                 // The small lift keeps the body from resting in the pad before the exit impulse.
                 r.MovePosition(r.position + Vector3.up * 0.1f);
@@ -34,13 +34,13 @@ public class trampline : MonoBehaviour
     }
     private void OnCollisionExit(Collision collision)
     {
-        for(int i = 0; i < bs.Count; i++)
+        for(int i = 0; i < bodies.Count; i++)
         {
             Rigidbody r = collision.collider.GetComponent<Rigidbody>();
-            if (bs[i] == r)
+            if (bodies[i] == r)
             {
                 r.AddForce(transform.up * force, ForceMode.Impulse);
-                bs.Remove(r);
+                bodies.Remove(r);
             }
         }
     }

@@ -214,10 +214,10 @@ public class undo_redo : MonoBehaviour
         }
         if (udr.action == UndoRedoTupe.delete) //создаём лист индексов удалённого обьекта - в обратном порядке пустая ссылка -> обьект
         {
-            List<int> icr = FindDeletedIndex(udr.obj);
+            List<int> del_index = FindDeletedIndex(udr.obj);
 
-            udr.del_index = icr;
-            FindCreateAfterDelete(udr.obj,icr);
+            udr.del_index = del_index;
+            FindCreateAfterDelete(udr.obj,del_index);
         }
         // A new action drops every entry after the current step, so the redo branch is lost.
         for (int i = undo_rendo.Count - 1; i > undo_rendo_step - 1; i--)
